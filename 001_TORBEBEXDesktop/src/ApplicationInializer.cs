@@ -1,0 +1,61 @@
+using System;
+using TORBEBEX.ApplicationLogger;
+using TORBEBEX.Core;
+using TORBEBEX.Core.BOL.BusinessRules.ApplicationLoader;
+using TORBEBEX.Core.BOL.Loader;
+using TORBEBEX.Desktop.Common;
+using TORBEBEX.Desktop.Common.Helpers;
+using TORBEBEX.Desktop.Common.Models;
+using ServiceStack.Text;
+
+namespace TORBEBEX.Desktop
+{
+    public class ApplicationInializer
+    {
+        /// <summary>
+        /// Runs the application loader and reports its events to the splash, then stores the
+        /// results in CurrentApplication. It runs off the UI thread, so the splash setters marshal
+        /// to the dispatcher themselves.
+        /// </summary>
+        public void Initialize(Splash entity)
+        {
+            TorbebexLogger.GetLogger.Debug("Method: Initialize - Started");
+
+            var am = new ApplicationLoader();
+            entity.SetApplicationVersion(am.GetApplicationVersionShort().ToUiApplicationVersion());
+            // Handlers are attached before IsValid so that progress raised during validation
+            // reaches the splash.
+            am.OnStartProcessing += entity.SetProgressMessage;
+            am.OnFinishProcessing += (operationResult, message,progress) =>
+                                         {
+                                             TorbebexLogger.GetLogger.Info("Delegate: OnFinishProcessing - Started");
+                                             var parameters = new {operationResult, message, progress};
+                                             TorbebexLogger.GetLogger.Trace("Delegate: OnFinishProcessing - Parameters: {0}", parameters.Dump());
+
+                                             entity.SetProgress(progress);
+
+                                             // A failed step sets the error text, but progress
+                                             // still advances and loading continues.
+                                             if (operationResult)
+                                             {
+                                                 entity.SetProgressMessage(message);
+                                             }
+                                             else
+                                             {
+                                                 entity.SetErrorMessage(message);
+                                             }
+
+                                             TorbebexLogger.GetLogger.Info("Delegate: OnFinishProcessing - Finished");
+                                         };
+            am.IsValid();
+
+            // Mode and NeedsUpdate are read later by Bootstrapper.InitializeModules, so they must
+            // be set before it runs.
+            CurrentApplication.Loader = am;
+            CurrentApplication.Mode = am.Errors.ToApplicationMode<BusinessRule>();
+            CurrentApplication.NeedsUpdate = am.NeedUpdate;
+
+            TorbebexLogger.GetLogger.Debug("Method: Initialize - Finished");
+        }
+    }
+}

@@ -1,0 +1,46 @@
+using System;
+using TORBEBEX.ApplicationLogger.NLogRepository;
+
+using System.Configuration;
+
+namespace TORBEBEX.ApplicationLogger
+{
+    /// <summary>
+    /// Hands out one shared log repository for the process, built lazily from the Logger_Level app
+    /// setting.
+    /// </summary>
+    public static class TorbebexLogger
+    {
+        private static IApplicationLogRepository _logger;
+        private static readonly object syncObj = new object();
+
+        public static IApplicationLogRepository GetLogger
+        {
+            get
+            {
+                lock (syncObj)
+                {
+                    // Creation happens only once the setting is present; while it is missing or
+                    // blank this returns null, so callers must check for null.
+                    if (_logger == null)
+                    {
+                        const string TORBEBEXLoggerLevelKey = "Logger_Level";
+                        if (!string.IsNullOrWhiteSpace(ConfigurationManager.AppSettings[TORBEBEXLoggerLevelKey]))
+                        {
+                            string loggerLevel = ConfigurationManager.AppSettings[TORBEBEXLoggerLevelKey];
+
+                            ApplicationLogType applicationLogType;
+                            // If the text does not parse, TryParse leaves the out value at None,
+                            // so the logger is built with every level disabled rather than
+                            // failing.
+                            Enum.TryParse(loggerLevel, out applicationLogType);
+
+                            _logger = new ApplicationLogRepository(applicationLogType);
+                        }
+                    }
+                    return _logger;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,45 @@
+using System;
+using TORBEBEX.ApplicationLogger;
+using TORBEBEX.Desktop.Common;
+using TORBEBEX.Desktop.Common.CustomEvents;
+using TORBEBEX.MenuModule.ViewModels.Commands.Security;
+using TorbebexLogger = TORBEBEX.ApplicationLogger.TorbebexLogger;
+
+namespace TORBEBEX.MenuModule.ViewModels.Commands
+{
+  /// <summary>
+  /// Opens the scan queue. It follows report state only, so it stays available while data is being
+  /// processed.
+  /// </summary>
+  public class SelectScanQueueItemCommand : BaseCommand
+  {
+    public SelectScanQueueItemCommand()
+    {
+      TorbebexLogger.GetLogger.Debug("Method: SelectScanQueueItemCommand - Started");
+
+      CanExecuteCommand = true;
+      CurrentApplication.EventSystem.Subscribe<GenerateReportCommnadEvent>(msg => OnGenerateReportCommnadEvent(msg));
+
+      TorbebexLogger.GetLogger.Debug("Method: SelectScanQueueItemCommand - Finished");
+    }
+
+    void OnGenerateReportCommnadEvent(GenerateReportCommnadEvent obj)
+    {
+      TorbebexLogger.GetLogger.Info("Method: OnGenerateReportCommnadEvent - Started");
+
+      CanExecuteCommand = obj.CanExecute;
+
+      TorbebexLogger.GetLogger.Info("Method: OnGenerateReportCommnadEvent - Finished");
+    }
+
+    public override void Execute(object parameter)
+    {
+      TorbebexLogger.GetLogger.Debug("Method: Execute - Started");
+
+      // Does not disable itself. Only GenerateReportCommnadEvent changes its state.
+      CurrentApplication.EventSystem.Publish(new SelectScanQueueItemEvent());
+
+      TorbebexLogger.GetLogger.Debug("Method: Execute - Finished");
+    }
+  }
+}
