@@ -1,0 +1,8 @@
+namespace TORBEBEX.Core.BOL.Entities
+{
+    public enum ReportType
+    {
+        ClientRiskReport,
+        NetManPlanReport
+    }
+}
