@@ -1,0 +1,150 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
+using TORBEBEX.Core.BOL.BusinessRules.ApplicationLoader;
+using TORBEBEX.Core.BOL.Loader;
+using TORBEBEX.Core.BOL.Managers;
+using TORBEBEX.VendorService;
+using Xunit;
+
+namespace TORBEBEX.Tests.Core
+{
+    internal static class LocalService
+    {
+        public static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+    }
+
+    [Collection("Core")]
+    public class VendorServiceClientTests
+    {
+        private sealed class SyncProgress : IProgress<int>
+        {
+            public readonly List<int> Values = new List<int>();
+            public Action<int> OnReport = value => { };
+
+            public void Report(int value)
+            {
+                lock (Values)
+                {
+                    Values.Add(value);
+                }
+                OnReport(value);
+            }
+        }
+
+        [Fact]
+        public async Task MetricsEvent_IsAcceptedByTheVendorService_AndFailsWhenRefusedOrNotRunning()
+        {
+            var port = LocalService.FreePort();
+            var metricsFile = Path.GetTempFileName();
+            using (var server = new VendorServer(port, "1.0.0", metricsFile))
+            {
+                server.Start();
+                MetricsCollectionManager.ServiceUrl = $"http://localhost:{port}/metrics";
+                Assert.True(await MetricsCollectionManager.EventOccured(MetricsEvent.LogsEvent, "The scan was slow."));
+                var line = File.ReadAllLines(metricsFile).Single();
+                Assert.Contains("LogsEvent", line);
+                Assert.Contains("The scan was slow.", line);
+
+                MetricsCollectionManager.ServiceUrl = $"http://localhost:{port}/no-such-service";
+                Assert.False(await MetricsCollectionManager.EventOccured(MetricsEvent.WizardCompleted));
+            }
+
+            MetricsCollectionManager.ServiceUrl = $"http://localhost:{port}/metrics";
+            Assert.False(await MetricsCollectionManager.EventOccured(MetricsEvent.LogsEvent, "again"));
+            File.Delete(metricsFile);
+        }
+
+        [Fact]
+        public async Task LoadFile_ReportsProgressToTheEnd_AndStopsWhenCancelled()
+        {
+            var port = LocalService.FreePort();
+            var content = Enumerable.Range(0, 400000).Select(i => (byte)i).ToArray();
+            var release = new ManualResetEventSlim();
+            var listener = new HttpListener();
+            listener.Prefixes.Add($"http://localhost:{port}/");
+            listener.Start();
+            // Serves the file whole at /full; at /stall it sends half, then waits to be released.
+            var serving = Task.Run(() =>
+            {
+                for (var i = 0; i < 2; i++)
+                {
+                    var context = listener.GetContext();
+                    context.Response.ContentLength64 = content.Length;
+                    var stall = context.Request.Url.AbsolutePath == "/stall";
+                    try
+                    {
+                        context.Response.OutputStream.Write(content, 0, stall ? content.Length / 2 : content.Length);
+                        context.Response.OutputStream.Flush();
+                        if (stall)
+                        {
+                            release.Wait(10000);
+                        }
+                        context.Response.Close();
+                    }
+                    catch (Exception)
+                    {
+                        context.Response.Abort();
+                    }
+                }
+            });
+
+            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            try
+            {
+                var loader = new UpdateLoader();
+                var progress = new SyncProgress();
+                await loader.LoadFile($"http://localhost:{port}/full", Path.Combine(folder, "cnat.exe"), progress, CancellationToken.None);
+                Assert.Equal(content, File.ReadAllBytes(Path.Combine(folder, "cnat.exe")));
+                Assert.Equal(0, progress.Values.First());
+                Assert.Equal(100, progress.Values.Last());
+                Assert.True(progress.Values.Count > 2);
+                Assert.Equal(progress.Values.OrderBy(v => v), progress.Values);
+
+                var cts = new CancellationTokenSource();
+                var stalled = new SyncProgress { OnReport = value => { if (value > 0) cts.Cancel(); } };
+                await Assert.ThrowsAnyAsync<OperationCanceledException>(
+                    () => loader.LoadFile($"http://localhost:{port}/stall", Path.Combine(folder, "stalled.exe"), stalled, cts.Token));
+                Assert.DoesNotContain(100, stalled.Values);
+            }
+            finally
+            {
+                release.Set();
+                await Task.WhenAny(serving, Task.Delay(10000));
+                listener.Close();
+                Directory.Delete(folder, true);
+            }
+        }
+    }
+
+    public class LoaderNMapRuleTests
+    {
+        [Fact]
+        public void Validate4NMAPPath_AcceptsNmap_AndRejectsOtherFiles()
+        {
+            var rule = new LoaderNMapRule();
+            Assert.True(rule.Validate4NMAPPath("/usr/bin/nmap"));
+
+            var textFile = Path.GetTempFileName();
+            File.WriteAllText(textFile, "Nmap version 7.0");
+            Assert.False(rule.Validate4NMAPPath(textFile));
+            File.Delete(textFile);
+            // A program that runs but is not nmap.
+            Assert.False(rule.Validate4NMAPPath("/bin/ls"));
+            Assert.False(rule.Validate4NMAPPath(Path.Combine(Path.GetTempPath(), "no-such-nmap")));
+        }
+    }
+}
