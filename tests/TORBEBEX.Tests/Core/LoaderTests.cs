@@ -7,8 +7,12 @@ using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using TORBEBEX.Core.BOL.BusinessRules.ApplicationLoader;
+using TORBEBEX.Core.BOL.Entities;
 using TORBEBEX.Core.BOL.Loader;
 using TORBEBEX.Core.BOL.Managers;
+using TORBEBEX.Core.DAL;
+using TORBEBEX.Desktop.Common;
+using TORBEBEX.Desktop.Common.Helpers;
 using TORBEBEX.VendorService;
 using Xunit;
 
@@ -23,6 +27,82 @@ namespace TORBEBEX.Tests.Core
             var port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             return port;
+        }
+    }
+
+    [Collection("Core")]
+    public class ApplicationLoaderTests : IDisposable
+    {
+        private readonly EmptyStore _store = new EmptyStore();
+
+        public void Dispose()
+        {
+            LoaderUpdateRule.ServiceUrl = null;
+            _store.Dispose();
+        }
+
+        [Fact]
+        public void IsValid_RunsEachRuleBetweenItsEvents_AndWithoutOptionsGivesNoConfiguration()
+        {
+            var port = LocalService.FreePort();
+            using (var server = new VendorServer(port, "999.0", Path.Combine(_store.Folder, "metrics.log")))
+            {
+                server.Start();
+                LoaderUpdateRule.ServiceUrl = $"http://localhost:{port}/version";
+                var loader = new ApplicationLoader();
+                var events = new List<string>();
+                var progress = new List<double>();
+                loader.OnStartProcessing += message => events.Add("start");
+                loader.OnFinishProcessing += (result, message, done) =>
+                                             {
+                                                 events.Add(result ? "ok" : "failed: " + message);
+                                                 progress.Add(done);
+                                             };
+
+                Assert.False(loader.IsValid());
+
+                Assert.Equal(new[] { "start", "failed: No configuration found.", "start", "ok", "start", "ok" }, events);
+                Assert.Equal(progress.OrderBy(p => p), progress);
+                Assert.Equal(100, progress.Last(), 6);
+                Assert.IsType<LoaderConfigurationRule>(loader.Errors.Single());
+                Assert.Equal(ApplicationMode.NoConfiguration, loader.Errors.ToApplicationMode<BusinessRule>());
+                Assert.True(loader.NeedUpdate);
+            }
+        }
+
+        [Fact]
+        public void IsValid_GivesRestrictedModeWhenNmapFails_AndFullModeWhenNothingFails()
+        {
+            var notNmap = Path.Combine(_store.Folder, "nmap");
+            Directory.CreateDirectory(_store.Folder);
+            File.WriteAllText(notNmap, "not nmap");
+            DataAccess.ApplicationOptions.Update(new ApplicationOption { IsUseNMapApplicationWithoutInstaller = true, ApplicationPath = notNmap });
+            // No update service runs there: no update, and not an error.
+            LoaderUpdateRule.ServiceUrl = $"http://localhost:{LocalService.FreePort()}/version";
+
+            var restricted = new ApplicationLoader();
+            restricted.IsValid();
+            Assert.IsType<LoaderNMapRule>(restricted.Errors.Single());
+            Assert.Equal(ApplicationMode.RestrictedMode, restricted.Errors.ToApplicationMode<BusinessRule>());
+            Assert.False(restricted.NeedUpdate);
+
+            var option = DataAccess.ApplicationOptions.ReadAll().Single();
+            option.ApplicationPath = "/usr/bin/nmap";
+            DataAccess.ApplicationOptions.Update(option);
+            var port = LocalService.FreePort();
+            using (var server = new VendorServer(port, "0.0", Path.Combine(_store.Folder, "metrics.log")))
+            {
+                server.Start();
+                LoaderUpdateRule.ServiceUrl = $"http://localhost:{port}/version";
+                var full = new ApplicationLoader();
+                Assert.True(full.IsValid());
+                Assert.Equal(ApplicationMode.FullMode, full.Errors.ToApplicationMode<BusinessRule>());
+                Assert.False(full.NeedUpdate);
+            }
+
+            Assert.True(CurrentApplication.IsDialogWizardAvailable);
+            DataAccess.ScanningMethods.Create(new ScanningMethod { Target = "CORP", DiscoveryType = DiscoveryType.Domain });
+            Assert.False(CurrentApplication.IsDialogWizardAvailable);
         }
     }
 
@@ -64,6 +144,7 @@ namespace TORBEBEX.Tests.Core
 
             MetricsCollectionManager.ServiceUrl = $"http://localhost:{port}/metrics";
             Assert.False(await MetricsCollectionManager.EventOccured(MetricsEvent.LogsEvent, "again"));
+            MetricsCollectionManager.ServiceUrl = null;
             File.Delete(metricsFile);
         }
 

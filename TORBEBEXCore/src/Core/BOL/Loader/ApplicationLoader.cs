@@ -53,7 +53,7 @@ namespace TORBEBEX.Core.BOL.Loader
             TorbebexLogger.GetLogger.Debug("Method: IsValid - Started");
 
             var updateRule = new LoaderUpdateRule(GetApplicationVersion());
-            var rules = new BusinessRule[] { new LoaderNMapRule(), updateRule };
+            var rules = new BusinessRule[] { new LoaderConfigurationRule(), new LoaderNMapRule(), updateRule };
             var errors = new List<BusinessRule>();
 
             for (var i = 0; i < rules.Length; i++)

@@ -1,3 +1,7 @@
+using System.Collections.Generic;
+using System.Linq;
+using TORBEBEX.Core.BOL.BusinessRules.ApplicationLoader;
+
 namespace TORBEBEX.Desktop.Common.Helpers
 {
     /// <summary>
@@ -11,6 +15,21 @@ namespace TORBEBEX.Desktop.Common.Helpers
         public static string ToUiApplicationVersion(this string version)
         {
             return $"Version {version}";
+        }
+
+        /// <summary>
+        /// The mode that the failed start-up rules leave: none, FullMode; the configuration rule,
+        /// NoConfiguration; any other, RestrictedMode.
+        /// </summary>
+        public static ApplicationMode ToApplicationMode<T>(this IEnumerable<T> errors)
+        {
+            var failed = errors.ToList();
+            if (!failed.Any())
+            {
+                return ApplicationMode.FullMode;
+            }
+
+            return failed.OfType<LoaderConfigurationRule>().Any() ? ApplicationMode.NoConfiguration : ApplicationMode.RestrictedMode;
         }
     }
 }

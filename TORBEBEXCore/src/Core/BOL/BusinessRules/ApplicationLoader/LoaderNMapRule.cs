@@ -4,12 +4,13 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using TORBEBEX.ApplicationLogger;
+using TORBEBEX.Core.DAL;
 
 namespace TORBEBEX.Core.BOL.BusinessRules.ApplicationLoader
 {
     /// <summary>
-    /// Nmap must be there: the program that the scanning options name, or else the one on the
-    /// system path.
+    /// Nmap must be there: the program that the stored options name when they say to use it
+    /// (IsUseNMapApplicationWithoutInstaller), or else the one on the system path.
     /// </summary>
     public class LoaderNMapRule : BusinessRule
     {
@@ -38,13 +39,16 @@ namespace TORBEBEX.Core.BOL.BusinessRules.ApplicationLoader
         #region Public Methods
 
         /// <summary>
-        /// True when nmap is found on the system path and runs as nmap.
+        /// True when the stored path, or else the one found on the system path, runs as nmap.
         /// </summary>
         public override bool Validate()
         {
             TorbebexLogger.GetLogger.Debug("Method: Validate - Started");
 
-            var path = FindOnSystemPath();
+            var option = DataAccess.ApplicationOptions.ReadAll().FirstOrDefault();
+            var path = option != null && option.IsUseNMapApplicationWithoutInstaller && !string.IsNullOrWhiteSpace(option.ApplicationPath)
+                           ? option.ApplicationPath
+                           : FindOnSystemPath();
             var result = path != null && Validate4NMAPPath(path);
 
             TorbebexLogger.GetLogger.Debug("Method: Validate - Finished: {0}", result);
