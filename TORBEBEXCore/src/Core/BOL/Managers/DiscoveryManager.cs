@@ -143,7 +143,8 @@ namespace TORBEBEX.Core.BOL.Managers
 
             lock (NetworkExplorer.Sync)
             {
-                return !NetworkExplorer.ScanManager.Enqueue(run, new[] { task });
+                // After a stop of discovery, no more targets go on to scanning.
+                return token.IsCancellationRequested || !NetworkExplorer.ScanManager.Enqueue(run, new[] { task });
             }
         }
 

@@ -100,6 +100,7 @@ namespace TORBEBEX.Core.BOL.Managers
             {
                 int run;
                 CancellationToken token;
+                List<ScanJob> scanJobs;
                 lock (Sync)
                 {
                     if (_isRunActive)
@@ -114,7 +115,7 @@ namespace TORBEBEX.Core.BOL.Managers
                     _isListing = true;
                     _finishedCount = 0;
                     CountScanningItems = 0;
-                    _scanJobs = scanningMethods.Select(m => new ScanJob { Target = m.Target, DiscoveryType = m.DiscoveryType }).ToList();
+                    _scanJobs = scanJobs = scanningMethods.Select(m => new ScanJob { Target = m.Target, DiscoveryType = m.DiscoveryType }).ToList();
                     var option = ReadStoredOption();
                     DiscoveryManager.Start(option.IpThreads);
                     ScanManager.Start(option.ComputerThreads);
@@ -122,10 +123,10 @@ namespace TORBEBEX.Core.BOL.Managers
                     token = DiscoveryManager.Token;
                 }
 
-                CurrentApplication.EventSystem.Publish(new DataProcessingEvent { IsRunning = true });
+                Tell(new DataProcessingEvent { IsRunning = true });
                 // The scan details screen empties its grid for the new run.
-                CurrentApplication.EventSystem.Publish(new UpdateScanningInfoUiEvent { IsEnabled = false });
-                Task.Factory.StartNew(() => ListTargets(run, token, scanningMethods), TaskCreationOptions.LongRunning);
+                Tell(new UpdateScanningInfoUiEvent { IsEnabled = false });
+                Task.Factory.StartNew(() => ListTargets(run, token, scanningMethods, scanJobs), TaskCreationOptions.LongRunning);
             }
 
             TorbebexLogger.GetLogger.Debug("Method: Discover - Finished");
@@ -141,7 +142,7 @@ namespace TORBEBEX.Core.BOL.Managers
             {
                 if (!token.IsCancellationRequested)
                 {
-                    CurrentApplication.EventSystem.Publish(payload);
+                    Tell(payload);
                 }
             }
         }
@@ -204,16 +205,16 @@ namespace TORBEBEX.Core.BOL.Managers
         {
             if (finished > 0)
             {
-                CurrentApplication.EventSystem.Publish(new UpdateTotalScannedTargetsEvent { Count = finished });
+                Tell(new UpdateTotalScannedTargetsEvent { Count = finished });
             }
-            CurrentApplication.EventSystem.Publish(new ScanProcessIPsEvent());
+            Tell(new ScanProcessIPsEvent());
             if (isEnded)
             {
                 TorbebexLogger.GetLogger.Info("Method: PublishQueueChanged - The run of scan {0} ended", ScanId);
                 // The scan details screen saves its rows as the run's AssetScanInfos.
-                CurrentApplication.EventSystem.Publish(new UpdateScanningInfoUiEvent { IsEnabled = true });
-                CurrentApplication.EventSystem.Publish(new DataProcessingEvent { IsRunning = false });
-                CurrentApplication.EventSystem.Publish(new ScanProcessStateEvent { IsRunning = false, ProcessMessage = "Scanning finished" });
+                Tell(new UpdateScanningInfoUiEvent { IsEnabled = true });
+                Tell(new DataProcessingEvent { IsRunning = false });
+                Tell(new ScanProcessStateEvent { IsRunning = false, ProcessMessage = "Scanning finished" });
             }
         }
 
@@ -225,7 +226,7 @@ namespace TORBEBEX.Core.BOL.Managers
         /// Lists the targets of every scanning method (each target once) and queues them for
         /// discovery. A method whose targets can't be listed is reported under its own Target.
         /// </summary>
-        private void ListTargets(int run, CancellationToken token, List<ScanningMethod> scanningMethods)
+        private void ListTargets(int run, CancellationToken token, List<ScanningMethod> scanningMethods, List<ScanJob> scanJobs)
         {
             TorbebexLogger.GetLogger.Debug("Method: ListTargets - Started");
 
@@ -237,7 +238,7 @@ namespace TORBEBEX.Core.BOL.Managers
                 try
                 {
                     var targets = DiscoveryManager.ListTargets(scanningMethod).ToList();
-                    _scanJobs[i].TargetsCount = targets.Count;
+                    scanJobs[i].TargetsCount = targets.Count;
                     tasks.AddRange(targets.Where(listed.Add).Select(t => new QueueTask { Target = t, ScanningMethod = scanningMethod }));
                 }
                 catch (Exception e)
@@ -265,11 +266,27 @@ namespace TORBEBEX.Core.BOL.Managers
                     DiscoveryManager.Enqueue(run, tasks);
                     isEnded = UpdateRunState();
                 }
-                CurrentApplication.EventSystem.Publish(new UpdateTotalForScanningEvent());
+                Tell(new UpdateTotalForScanningEvent());
                 PublishQueueChanged(isEnded);
             }
 
             TorbebexLogger.GetLogger.Debug("Method: ListTargets - Finished: {0} targets", tasks.Count);
+        }
+
+        /// <summary>
+        /// Publishes to the screens. A handler that throws is logged: the engine's task goes on, so
+        /// the run still reaches its end.
+        /// </summary>
+        private static void Tell<T>(T payload)
+        {
+            try
+            {
+                CurrentApplication.EventSystem.Publish(payload);
+            }
+            catch (Exception e)
+            {
+                TorbebexLogger.GetLogger.Error(e, "Method: Tell - A handler of {0} failed", typeof(T).Name);
+            }
         }
 
         private static ApplicationOption ReadStoredOption()
