@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using TORBEBEX.Desktop.Common;
 using TORBEBEX.Desktop.Common.CustomEvents;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Practices.Prism.Commands;
 using CredentialManagement;
 using TORBEBEX.Core.BOL.Entities;

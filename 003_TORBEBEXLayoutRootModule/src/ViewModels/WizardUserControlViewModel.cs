@@ -6,7 +6,7 @@ namespace TORBEBEX.LayoutRootModule.ViewModels
     using Desktop.Common;
     using Desktop.Common.CustomEvents;
     using Microsoft.Practices.Prism.Mvvm;
-    using Microsoft.Practices.Unity;
+    using Unity;
     using TORBEBEX.LayoutRootModule.Services;
     using ServiceStack.Text;
     using System.Collections.Generic;

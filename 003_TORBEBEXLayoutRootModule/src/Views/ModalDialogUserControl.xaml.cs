@@ -6,7 +6,7 @@ using System.Windows.Input;
 using System.Windows.Threading;
 
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
-using Microsoft.Practices.Unity;
+using Unity;
 using TORBEBEX.ApplicationLogger;
 using TORBEBEX.Desktop.Common;
 using TORBEBEX.Desktop.Common.CustomEvents;

@@ -1,5 +1,5 @@
 using Microsoft.Practices.EnterpriseLibrary.Logging;
-using Microsoft.Practices.Unity;
+using Unity;
 using TORBEBEX.ApplicationLogger;
 using TORBEBEX.Core.BOL.Logger;
 using TORBEBEX.Core.BOL.Logger.Repositories.EnterpriseLibraryRepository;

@@ -7,7 +7,7 @@ namespace TORBEBEX.LayoutRootModule.Views
     using Desktop.Common;
     using Desktop.Common.CustomEvents;
     using Microsoft.Practices.Prism.Logging;
-    using Microsoft.Practices.Unity;
+    using Unity;
     using TORBEBEX.ApplicationLogger;
     using TORBEBEX.Core.Helpers;
     using TORBEBEX.LayoutRootModule.ViewModels;

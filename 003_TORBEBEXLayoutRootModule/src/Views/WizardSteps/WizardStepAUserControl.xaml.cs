@@ -2,7 +2,7 @@ namespace TORBEBEX.LayoutRootModule.Views.WizardSteps
 {
     using System.Windows;
     using System.Windows.Controls;
-    using Microsoft.Practices.Unity;
+    using Unity;
     using TORBEBEX.ApplicationLogger;
     using TORBEBEX.Core.Helpers;
 
