@@ -67,14 +67,8 @@ namespace TORBEBEX.LayoutRootModule.ViewModels
             SelectCloseButtonCommand = new DelegateCommand(OnSelectCloseButtonCommand);
             SelectLinkCommand = new DelegateCommand(OnSelectLinkCommand);
             SelectCancelUpdateButtonCommand = new DelegateCommand(OnSelectCancelUpdateButtonCommand);
-
-            SelectCancelButtonCommand.CanExecuteChanged += SelectCancelButtonCommand_CanExecuteChanged;
         }
         #endregion
-        private void SelectCancelButtonCommand_CanExecuteChanged(object sender, EventArgs e)
-        {
-            MessageBox.Show("Wow " + EnabledCancelAndUpdateButtons.ToString());
-        }
         private async void OnSelectUpdateButtonCommand()
         {
             TorbebexLogger.GetLogger.Debug("Method: OnSelectUpdateButtonCommand - Started");

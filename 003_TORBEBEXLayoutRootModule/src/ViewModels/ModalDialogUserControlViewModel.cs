@@ -96,6 +96,7 @@ namespace TORBEBEX.LayoutRootModule.ViewModels
 
             switch (dialogType)
             {
+                case ModalDialogType.Ok:
                 case ModalDialogType.Success:
                     titleImage += "success.png";
                     break;
@@ -108,6 +109,7 @@ namespace TORBEBEX.LayoutRootModule.ViewModels
                     titleImage += "error.png";
                     break;
 
+                case ModalDialogType.Exclamation:
                 case ModalDialogType.Warning:
                     titleImage += "alert.png";
                     break;
