@@ -60,6 +60,34 @@ namespace TORBEBEX.Desktop.Common.Helpers
         #region public methods
 
         /// <summary>
+        /// Asks for the file with a save-file dialog and writes the report of the current scan to
+        /// it. When it ends, written, cancelled or failed, it gives the screen back: the report
+        /// commands, the status bar and the main panel.
+        /// </summary>
+        public void Save2PdfWithDialog(ReportType reportType)
+        {
+            TorbebexLogger.GetLogger.Info("Method: Save2PdfWithDialog - Started");
+            try
+            {
+                var scanId = CurrentApplication.NetworkExplorer.ScanId;
+                var fileName = AskFileName(reportType);
+                if (!string.IsNullOrEmpty(fileName))
+                {
+                    Save2Pdf(reportType, scanId, fileName);
+                }
+            }
+            catch (Exception e)
+            {
+                TorbebexLogger.GetLogger.Error(e, "Method: Save2PdfWithDialog - the report was not written");
+            }
+            finally
+            {
+                PublishReportFinished();
+            }
+            TorbebexLogger.GetLogger.Info("Method: Save2PdfWithDialog - Finished");
+        }
+
+        /// <summary>
         /// Writes the report of the scan to the file: a title, the date, the author from the
         /// options, then one block per asset of the scan.
         /// </summary>
@@ -100,6 +128,65 @@ namespace TORBEBEX.Desktop.Common.Helpers
         #endregion
 
         #region private methods
+
+        /// <summary>
+        /// The chosen file, or null when the dialog was cancelled. The dialog needs an STA thread,
+        /// and the caller's thread is not one.
+        /// </summary>
+        private static string AskFileName(ReportType reportType)
+        {
+            string fileName = null;
+            Exception error = null;
+            var thread = new Thread(() =>
+            {
+                try
+                {
+                    fileName = ShowSaveFileDialog(reportType);
+                }
+                catch (Exception e)
+                {
+                    error = e;
+                }
+            }) { Name = "Save_pdf_Dialog" };
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            thread.Join();
+            if (error != null)
+            {
+                throw error;
+            }
+            return fileName;
+        }
+
+        // Names WPF types (PresentationFramework), so it is kept apart from the PDF writing, which
+        // also runs where WPF is missing.
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static string ShowSaveFileDialog(ReportType reportType)
+        {
+            var dialog = new SaveFileDialog
+            {
+                Title = "Save the report",
+                Filter = "PDF files (*.pdf)|*.pdf",
+                DefaultExt = ".pdf",
+                FileName = $"{reportType} {DateTime.Now:yyyy-MM-dd HHmm}.pdf"
+            };
+            return dialog.ShowDialog() == true ? dialog.FileName : null;
+        }
+
+        private static void PublishReportFinished()
+        {
+            CurrentApplication.EventSystem.Publish(new GenerateReportCommnadEvent { CanExecute = true });
+            CurrentApplication.EventSystem.Publish(new GenerateReporPdftCommnadEvent { CanExecute = true });
+            CurrentApplication.EventSystem.Publish(new ScanProcessStateEvent { IsRunning = false });
+            PublishReportPanelVisible();
+        }
+
+        // Names System.Windows.Visibility (PresentationCore), so it is kept in a method of its own.
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void PublishReportPanelVisible()
+        {
+            CurrentApplication.EventSystem.Publish(new GenerateReportEvent { Visibility = Visibility.Visible });
+        }
 
         private static IEnumerable<string> NetManPlanLines(AssetScanInfo asset)
         {
