@@ -129,7 +129,9 @@ namespace TORBEBEX.LayoutRootModule.Services
             // name was entered.
             var mustSaveDomainData = (!String.IsNullOrEmpty(wizard.DomainName) || !String.IsNullOrEmpty(wizard.Workgroup))
                                      && wizard.IsDomainScanEnabled;
-            var mustSaveCredentialData = !String.IsNullOrEmpty(wizard.UserName) && !String.IsNullOrEmpty(wizard.UserPassword);
+            // A skipped credentials step saves none, even when a login was typed before skipping.
+            var mustSaveCredentialData = !Sensitive.IsIgnoreStepCredentional
+                                         && !String.IsNullOrEmpty(wizard.UserName) && !String.IsNullOrEmpty(wizard.UserPassword);
 
             if (mustSaveRangeIps)
             {

@@ -36,7 +36,7 @@ namespace TORBEBEX.LayoutRootModule.ViewModels
             TorbebexLogger.GetLogger.Debug("Method: WizardNavigationButtonsUserControlViewModel - Started");
 
             // This runs before the event subscriptions so the buttons start as Previous disabled,
-            // Next shown and Finish hidden.
+            // Next shown and enabled and Finish hidden.
             InitializerControl();
 
             SelectPreviousButtonCommand = new DelegateCommand(OnSelectPreviousButtonCommand);
@@ -83,6 +83,9 @@ namespace TORBEBEX.LayoutRootModule.ViewModels
         {
             TorbebexLogger.GetLogger.Debug("Method: InitializerControl - Started");
             ButtonPreviousIsEnabled = false;
+            // No step disables Next alone: step A's range check disables the wizard's whole
+            // button row instead.
+            ButtonNextIsEnabled = true;
             ButtonNextVisibility = Visibility.Visible;
             ButtonFinishVisibility = Visibility.Collapsed;
             TorbebexLogger.GetLogger.Debug("Method: InitializerControl - Finished");

@@ -12,8 +12,8 @@ namespace TORBEBEX.LayoutRootModule.Views.WizardSteps
         #region CONSTRUCTORS
 
         /// <summary>
-        /// Builds the plain wizard step; its layout is an empty grid, so it only loads the markup
-        /// and logs entry and exit.
+        /// Builds the wizard step; the markup creates its view model, which reads the machine's
+        /// domain or workgroup.
         /// </summary>
         public WizardStepBUserControl()
         {

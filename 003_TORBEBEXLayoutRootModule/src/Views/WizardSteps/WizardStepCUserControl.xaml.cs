@@ -45,12 +45,29 @@ namespace TORBEBEX.LayoutRootModule.Views.WizardSteps
         private void ShowPassword_OnUnchecked(object sender, RoutedEventArgs e)
         {
             TorbebexLogger.GetLogger.Debug("Method: ShowPassword_OnUnchecked - Started");
-            // Only the TextBox is bound to UserPassword; the PasswordBox is shown again here but
-            // holds no binding.
+            // The PasswordBox holds no binding: it takes what was typed in the TextBox, which is
+            // bound to UserPassword, and hands its own changes on in
+            // PasswordBoxPassword_OnPasswordChanged.
+            passwordBoxPassword.Password = textBoxPassword.Text;
             passwordBoxPassword.Visibility = Visibility.Visible;
             textBoxPassword.Visibility = Visibility.Collapsed;
             passwordBoxPassword.Focus();
             TorbebexLogger.GetLogger.Debug("Method: ShowPassword_OnUnchecked - Finished");
+        }
+
+        /// <summary>
+        /// A PasswordBox can't be bound, so each change of the typed password goes to UserPassword
+        /// here.
+        /// </summary>
+        private void PasswordBoxPassword_OnPasswordChanged(object sender, RoutedEventArgs e)
+        {
+            TorbebexLogger.GetLogger.Debug("Method: PasswordBoxPassword_OnPasswordChanged - Started");
+            var model = (WizardStepCUserControlViewModel) DataContext;
+            if (model != null && model.UserPassword != passwordBoxPassword.Password)
+            {
+                model.UserPassword = passwordBoxPassword.Password;
+            }
+            TorbebexLogger.GetLogger.Debug("Method: PasswordBoxPassword_OnPasswordChanged - Finished");
         }
 
         // This method execute when "Ignore this step" checkbox are checked
@@ -94,6 +111,7 @@ namespace TORBEBEX.LayoutRootModule.Views.WizardSteps
                 // fields.
                 model.UserName = string.Empty;
                 model.UserPassword = string.Empty;
+                passwordBoxPassword.Clear();
                 // raise step validation
                 model.OnWizardValidateStepCEvent(null);
             }
