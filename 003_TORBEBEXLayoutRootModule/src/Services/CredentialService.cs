@@ -65,18 +65,19 @@ namespace TORBEBEX.LayoutRootModule.Services
 
             #region Responsibility: Get credential mapping entity
 
-            // CIDR is always the initial type. The domain list below and the selected type both
-            // follow from it.
-            DiscoveryType discoveryType = DiscoveryType.CIDR;
+            // A new mapping (id 0) starts on CIDR; an existing one (a mapping row id) starts on its
+            // scanning method's type and target. The domain list and the selected type follow.
+            ScanningMethod mappedMethod = DataAccess.MapScanningMethodSensitives.ReadById(mappingTypeId)?.ScanningMethod;
+            DiscoveryType discoveryType = mappedMethod?.DiscoveryType ?? DiscoveryType.CIDR;
 
             List<MappingEntitty> credentialMappingDomains = DataAccess.ScanningMethods
                 .ReadByDiscoveryType(discoveryType)
                 .Select(m => new MappingEntitty() { Id = m.Id, Name = m.Target })
                 .ToList();
             MappingEntitty firstDomain = credentialMappingDomains.FirstOrDefault();
-            // Falls back to empty when there are no CIDR scanning methods or the first one has a
-            // blank target.
-            string selectedDomainName = firstDomain != null && !string.IsNullOrWhiteSpace(firstDomain.Name) ? firstDomain.Name : string.Empty;
+            // Falls back to empty when there are no scanning methods of that type or the first one
+            // has a blank target.
+            string selectedDomainName = mappedMethod?.Target ?? (firstDomain != null && !string.IsNullOrWhiteSpace(firstDomain.Name) ? firstDomain.Name : string.Empty);
 
             var credentialMappingTypes = new List<MappingEntitty>()
             {
@@ -87,8 +88,8 @@ namespace TORBEBEX.LayoutRootModule.Services
 
             foreach (var ct in credentialMappingTypes)
             {
-                // Entity Ids are the enum's integer values, so this comparison picks the CIDR
-                // entry.
+                // Entity Ids are the enum's integer values, so this comparison picks the entry of
+                // the initial type.
                 if (ct.Id == (int)discoveryType) ct.IsSelected = true;
             }
 
@@ -214,6 +215,31 @@ namespace TORBEBEX.LayoutRootModule.Services
 
             TorbebexLogger.GetLogger.Debug($"Method: AddScanningMethodCredentialMapping - Finished");
 
+        }
+
+        /// <summary>
+        /// Method to move an existing mapping (the grid row of mappingId, i.e. every link of its
+        /// scanning method) to another scanning method; the rows keep their ids and credentials.
+        /// </summary>
+        /// <param name="mappingId"></param>
+        /// <param name="scanningMethodId"></param>
+        public void UpdateScanningMethodCredentialMapping(Int64 mappingId, Int64 scanningMethodId)
+        {
+            TorbebexLogger.GetLogger.Debug($"Method: UpdateScanningMethodCredentialMapping - Started");
+
+            TorbebexLogger.GetLogger.Trace("Method: UpdateScanningMethodCredentialMapping - Parameters {0}", new { mappingId, scanningMethodId }.Dump());
+
+            var mapping = DataAccess.MapScanningMethodSensitives.ReadById(mappingId);
+            if (mapping != null)
+            {
+                foreach (var link in DataAccess.MapScanningMethodSensitives.ReadAll().Where(m => m.ScanningMethodId == mapping.ScanningMethodId))
+                {
+                    link.ScanningMethodId = scanningMethodId;
+                    DataAccess.MapScanningMethodSensitives.Update(link);
+                }
+            }
+
+            TorbebexLogger.GetLogger.Debug($"Method: UpdateScanningMethodCredentialMapping - Finished");
         }
 
         /// <summary>
@@ -357,13 +383,8 @@ namespace TORBEBEX.LayoutRootModule.Services
             {
                 sensitive = new Sensitive { Target = name };
             }
-            else
-            {
-                // An edit deletes the old row and creates a new one further down, so the record's
-                // Id changes. The delete happens even if saving the login then fails. The secure
-                // store entry is keyed by the old Target, while the new row uses the new name.
-                DataAccess.Sensitives.Delete(entityId);
-            }
+            // An edit keeps the record's Id, so the mappings that point at it keep it too. The
+            // secure store entry is keyed by the old Target, while the row takes the given name.
 
 
             var result = sensitive.SaveCredentials(userLogin, userPassword);
@@ -376,14 +397,16 @@ namespace TORBEBEX.LayoutRootModule.Services
                 // error.
                 Enum.TryParse(userTypeName, out accessType);
 
-                DataAccess.Sensitives.Create(new Sensitive
+                sensitive = new Sensitive
                 {
+                    Id = sensitive.Id,
                     Target = name,
                     CreateDate = DateTime.Now,
                     Description = $"{name} credential",
                     IsActive = true,
                     Type = accessType
-                });
+                };
+                if (sensitive.Id == 0) DataAccess.Sensitives.Create(sensitive); else DataAccess.Sensitives.Update(sensitive);
             }
 
             #endregion

@@ -12,7 +12,7 @@ namespace TORBEBEX.LayoutRootModule.Services
     public interface ICredentialService
     {
         /// <summary>
-        /// Takes a mapping type id, the same key GetScanningMethodsByDiscoveryType uses.
+        /// Takes a mapping row id (the mappings grid row being edited), or 0 for a new mapping.
         /// </summary>
         CredentialMappingEntity GetCredentialMappingEntity(long mappingTypeId);
 
@@ -35,6 +35,12 @@ namespace TORBEBEX.LayoutRootModule.Services
         /// implementation.
         /// </summary>
         void AddScanningMethodCredentialMapping(long scanningMethodId);
+
+        /// <summary>
+        /// Moves the mapping of that row id (every link of its scanning method) to another
+        /// scanning method.
+        /// </summary>
+        void UpdateScanningMethodCredentialMapping(long mappingId, long scanningMethodId);
 
         List<MappingEntitty> GetScanningMethodsByDiscoveryType(long mappingTypeId);
 

@@ -167,7 +167,9 @@ namespace TORBEBEX.LayoutRootModule.ViewModels
         {
             TorbebexLogger.GetLogger.Debug("Method: AddScanningMethodCredentialMapping - Started");
             TorbebexLogger.GetLogger.Trace("Method: AddScanningMethodCredentialMapping - Parameters {0}", scanningMethodId.Dump());
-            _service.AddScanningMethodCredentialMapping(scanningMethodId);
+            // A mapping opened for editing (a row id) is changed; otherwise a new one is added.
+            if (_credentialMappingEntity.MappingId == 0) _service.AddScanningMethodCredentialMapping(scanningMethodId);
+            else _service.UpdateScanningMethodCredentialMapping(_credentialMappingEntity.MappingId, scanningMethodId);
             CurrentApplication.EventSystem.Publish(new UpdateScanningCredentialDataEvent());
             TorbebexLogger.GetLogger.Debug("Method: AddScanningMethodCredentialMapping - Finished");
         }

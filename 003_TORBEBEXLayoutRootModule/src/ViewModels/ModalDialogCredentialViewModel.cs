@@ -327,8 +327,7 @@ namespace TORBEBEX.LayoutRootModule.ViewModels
                     if (!_service.ValidateSensitiveTarget(UserName, EntityId))
                     {
                         errorMessage = "Provided credential already exists";
-                        // On a duplicate the flag is left unchanged, so a previously valid name
-                        // keeps the form valid while the message is shown.
+                        _isUserNameValid = false;
                         break;
                     }
 

@@ -91,6 +91,7 @@ namespace TORBEBEX.LayoutRootModule.Views
             // refresh in CloseModalDialog.
             CurrentApplication.EventSystem.Publish(new UpdateScanningCredentialDataEvent());
             CloseModalDialog();
+            _result = true;
             TorbebexLogger.GetLogger.Debug("Method: OnAddEvent - Finished");
         }
 

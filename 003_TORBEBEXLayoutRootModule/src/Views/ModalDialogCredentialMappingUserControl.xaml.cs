@@ -94,7 +94,7 @@ namespace TORBEBEX.LayoutRootModule.Views
         {
             TorbebexLogger.GetLogger.Debug("Method: OnOkEvent - Started");
 
-            MappingEntitty selectedMappingType, selectedDomainName;
+            MappingEntitty selectedMappingType = null, selectedDomainName = null;
 
             var viewModel = ViewModel;
             if (viewModel != null)
@@ -114,6 +114,7 @@ namespace TORBEBEX.LayoutRootModule.Views
             // the data and closes the dialog.
             CurrentApplication.EventSystem.Publish(new UpdateScanningCredentialDataEvent());
             CloseModalDialog();
+            _result = selectedMappingType != null && selectedDomainName != null;
 
             TorbebexLogger.GetLogger.Debug("Method: OnOkEvent - Finished");
         }

@@ -49,10 +49,9 @@ namespace TORBEBEX.OptionsCredentialsModule.Services
         {
             TorbebexLogger.GetLogger.Debug($"Method: {nameof(MappingRemove)} - Started");
 
-            // Deletes every link for the scanning method first, since one grid row represents the
-            // whole group; the result reflects only the second delete.
-            DataAccess.MapScanningMethodSensitives.DeleteByScanningMethodId(mapping.ScanningMethodId);
-            return DataAccess.MapScanningMethodSensitives.Delete(mapping.Id);
+            // Deletes every link for the scanning method, since one grid row represents the whole
+            // group (mapping.Id is one of them); false when there was none.
+            return DataAccess.MapScanningMethodSensitives.DeleteByScanningMethodId(mapping.ScanningMethodId);
         }
     }
 }

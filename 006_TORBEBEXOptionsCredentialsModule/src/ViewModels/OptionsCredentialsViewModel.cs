@@ -4,7 +4,7 @@ using System.Windows.Input;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Logging;
 using Microsoft.Practices.Prism.Mvvm;
-using Microsoft.Practices.Unity;
+using Unity;
 using TORBEBEX.ApplicationLogger;
 using TORBEBEX.Core.DAL;
 using TORBEBEX.Desktop.Common;

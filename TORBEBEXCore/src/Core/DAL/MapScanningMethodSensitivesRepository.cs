@@ -37,6 +37,12 @@ namespace TORBEBEX.Core.DAL
             return Table.Create(map);
         }
 
+        public bool Update(MapScanningMethodSensitive map)
+        {
+            TorbebexLogger.GetLogger.Debug("Method: MapScanningMethodSensitives.Update - Started/Finished");
+            return Table.Update(map);
+        }
+
         public bool Delete(long id)
         {
             TorbebexLogger.GetLogger.Debug("Method: MapScanningMethodSensitives.Delete - Started/Finished");
