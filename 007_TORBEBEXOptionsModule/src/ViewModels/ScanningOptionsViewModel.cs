@@ -5,7 +5,7 @@ using Microsoft.Practices.EnterpriseLibrary.Logging;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Logging;
 using Microsoft.Practices.Prism.Mvvm;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Win32;
 using TORBEBEX.ApplicationLogger;
 using TORBEBEX.Core.BOL.BusinessRules.ApplicationLoader;

@@ -45,7 +45,21 @@ namespace TORBEBEX.OptionsModule.Views
 
         public static readonly DependencyProperty StartValueProperty =
             DependencyProperty.Register("StartValue", typeof(int), typeof(NumericUpDown),
-                new PropertyMetadata(0));
+                new PropertyMetadata(0, OnStartValueChanged));
+
+        /// <summary>
+        /// Shows a value set from outside, such as a bound one, in the text box.
+        /// </summary>
+        private static void OnStartValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            TORBEBEX.ApplicationLogger.TorbebexLogger.GetLogger.Debug("Method: OnStartValueChanged - Started");
+            var numericUpDown = (NumericUpDown)d;
+            if (numericUpDown.textBoxNumber != null && numericUpDown.textBoxNumber.Text != e.NewValue.ToString())
+            {
+                numericUpDown.textBoxNumber.Text = e.NewValue.ToString();
+            }
+            TORBEBEX.ApplicationLogger.TorbebexLogger.GetLogger.Debug("Method: OnStartValueChanged - Finished");
+        }
 
         public int MinValue 
         {
@@ -183,13 +197,14 @@ namespace TORBEBEX.OptionsModule.Views
             TORBEBEX.ApplicationLogger.TorbebexLogger.GetLogger.Debug("Method: NUDTextBox_TextChanged - Started");
 
             int tmp = 0;
-            // When the text is empty or does not parse, tmp stays 0 for the limit checks. With
+            // When the text is empty, tmp stays 0 for the limit checks. With
             // MinValue 1, an empty box therefore becomes "1".
             if (textBoxNumber.Text != "" && !(Int32.TryParse(textBoxNumber.Text, out tmp)))
             {
                 // Writing Text here raises TextChanged again. On that second pass the value is
                 // already valid, so the rewriting stops.
                 textBoxNumber.Text = StartValue.ToString();
+                tmp = StartValue;
             }
             if (tmp > this.MaxValue)
             {

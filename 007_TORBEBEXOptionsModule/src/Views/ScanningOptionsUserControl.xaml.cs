@@ -57,6 +57,8 @@ namespace TORBEBEX.OptionsModule.Views
         private void CheckBoxEnableUseApplicationDirectly_OnChecked(object sender, RoutedEventArgs e)
         {
             TorbebexLogger.GetLogger.Debug("Method: CheckBoxEnableUseApplicationDirectly_OnChecked - Started");
+            var viewModel = ((ScanningOptionsViewModel) DataContext);
+            if (viewModel != null) viewModel.IsUseNMapApplicationWithoutInstaller = true;
             TorbebexLogger.GetLogger.Debug("Method: CheckBoxEnableUseApplicationDirectly_OnChecked - Finished");
         }
 
