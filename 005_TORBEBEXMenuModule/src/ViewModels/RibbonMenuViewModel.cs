@@ -9,7 +9,7 @@ using Microsoft.Practices.Prism.Logging;
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
-using Microsoft.Practices.Unity;
+using Unity;
 using TORBEBEX.Core.BOL.Entities;
 using TORBEBEX.Core.BOL.Logger;
 using TORBEBEX.Core.BOL.Managers;

@@ -11,7 +11,7 @@ using TORBEBEX.Desktop.Common.CustomEvents;
 using Microsoft.Practices.EnterpriseLibrary.Logging;
 using Microsoft.Practices.Prism.Logging;
 using Microsoft.Practices.Prism.Mvvm;
-using Microsoft.Practices.Unity;
+using Unity;
 using ServiceStack.Text;
 
 namespace TORBEBEX.StatusModule.ViewModels

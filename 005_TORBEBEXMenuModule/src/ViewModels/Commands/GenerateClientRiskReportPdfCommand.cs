@@ -9,7 +9,8 @@ using ServiceStack.Text;
 namespace TORBEBEX.MenuModule.ViewModels.Commands
 {
     /// <summary>
-    /// Its enabled state follows GenerateReporPdftCommnadEvent and DataProcessingEvent. Execute
+    /// Its enabled state follows GenerateReporPdftCommnadEvent, GenerateReportCommnadEvent (so it is
+    /// off while the other report runs) and DataProcessingEvent. Execute
     /// disables it and publishes GenerateReportPdfStartEvent, which RibbonMenuViewModel handles.
     /// </summary>
     class GenerateClientRiskReportPdfCommand : BaseCommand
@@ -23,7 +24,7 @@ namespace TORBEBEX.MenuModule.ViewModels.Commands
             TorbebexLogger.GetLogger.Debug("Method: GenerateReportCommand - Started");
             CanExecuteCommand = true;
             // Subscriptions are made per instance in the constructor, so each instance created
-            // adds another pair of handlers.
+            // adds another set of handlers.
             CurrentApplication.EventSystem.Subscribe(
                  (GenerateReporPdftCommnadEvent obj) =>
                      {
@@ -34,6 +35,12 @@ namespace TORBEBEX.MenuModule.ViewModels.Commands
                  (DataProcessingEvent obj) =>
                  {
                      OnDataProcessingEvent(obj);
+                 });
+
+            CurrentApplication.EventSystem.Subscribe(
+                 (GenerateReportCommnadEvent obj) =>
+                 {
+                     OnGenerateReportCommnadEvent(obj);
                  });
             TorbebexLogger.GetLogger.Debug("Method: GenerateReportCommand - Finished");
         }

@@ -7,7 +7,7 @@ namespace TORBEBEX.MenuModule.ViewModels.Commands
     /// <summary>
     /// Class from BaseCommand to make Generate report command
     /// </summary>
-    public class GenerateReportCommand: BaseCommand
+    public partial class GenerateReportCommand: BaseCommand
     {
         #region constructors
 

@@ -2,7 +2,6 @@ using System;
 using TORBEBEX.ApplicationLogger;
 using TORBEBEX.Desktop.Common;
 using TORBEBEX.Desktop.Common.CustomEvents;
-using TORBEBEX.MenuModule.ViewModels.Commands.Security;
 using Microsoft.Practices.Prism.Modularity;
 using TorbebexLogger = TORBEBEX.ApplicationLogger.TorbebexLogger;
 

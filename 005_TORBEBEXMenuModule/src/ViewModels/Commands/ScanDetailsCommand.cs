@@ -3,7 +3,6 @@ using System.Windows;
 using TORBEBEX.ApplicationLogger;
 using TORBEBEX.Desktop.Common;
 using TORBEBEX.Desktop.Common.CustomEvents;
-using TORBEBEX.MenuModule.ViewModels.Commands.Security;
 using TORBEBEX.OptionsModule.Services;
 using Microsoft.Practices.Prism.Modularity;
 using TorbebexLogger = TORBEBEX.ApplicationLogger.TorbebexLogger;
