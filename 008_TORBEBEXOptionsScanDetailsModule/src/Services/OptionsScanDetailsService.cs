@@ -89,6 +89,7 @@ namespace TORBEBEX.OptionsScanDetailsModule.Services
                 NmapMessage = assetScanInfo.NmapMessage,
                 WmiStatus = assetScanInfo.WmiResult,
                 WmiMessage = assetScanInfo.WmiMessage,
+                CriticalIssues = string.IsNullOrEmpty(assetScanInfo.IssuesFullString) ? new List<string>() : assetScanInfo.IssuesFullString.Split('\n').ToList(),
                 CriticalIssuesShortText = assetScanInfo.IssuesShortString,
                 CriticalIssuesFullText = assetScanInfo.IssuesFullString,
                 IssueScore = assetScanInfo.IssueScore,

@@ -78,7 +78,7 @@ namespace TORBEBEX.OptionsScanDetailsModule.ViewModels
         {
             // The updated filter result is copied into an array before Items is cleared. The
             // service therefore finishes its query before any row disappears from the grid.
-            lock (itemSyncObject)
+            lock (_syncLock)
             {
                 var updatedAssetFilterList = Service.UpdateAssetFilterList(id).ToArray();
                 Items.Clear();
@@ -371,7 +371,7 @@ namespace TORBEBEX.OptionsScanDetailsModule.ViewModels
             TorbebexLogger.GetLogger.Trace("Method: OnScanDetailsNotificationEvent - Parameter {0}", entity.Dump());
             if (entity.Target != null)
             {
-                lock (synItemsObject)
+                lock (_syncLock)
                 {
                     // Rows are matched by IP address. An unknown non-empty target adds a new row,
                     // and an empty target is dropped.

@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Threading;
+using TORBEBEX.Core.BOL.Entities;
+using TORBEBEX.Core.DAL;
+using TORBEBEX.Desktop.Common;
+using TORBEBEX.Desktop.Common.CustomEvents;
+using TORBEBEX.OptionsScanDetailsModule.Services;
+using TORBEBEX.OptionsScanDetailsModule.ViewModels;
+using TORBEBEX.Tests.Core;
+using Xunit;
+
+namespace TORBEBEX.Tests.ScanDetails
+{
+    /// <summary>
+    /// The scan details screen (008) over engine runs on loopback addresses, with Debian's nmap.
+    /// OptionsScanDetailsViewModel's constructor can't run here (BindingOperations is WPF), so the
+    /// test builds the view model as the constructor does without that line and subscribes its own
+    /// handlers, while the test runs, to the events the constructor subscribes them to.
+    /// </summary>
+    [Collection("Core")]
+    public class ScanDetailsTests : IDisposable
+    {
+        private static readonly string[] Loopback = { "127.0.0.1", "127.0.0.2", "127.0.0.3" };
+
+        private readonly EmptyStore _store = new EmptyStore();
+        private readonly ManualResetEventSlim _ended = new ManualResetEventSlim();
+        private bool _isActive = true;
+
+        public ScanDetailsTests()
+        {
+            CurrentApplication.EventSystem.Subscribe<ScanProcessStateEvent>(e =>
+            {
+                if (_isActive && !e.IsRunning) _ended.Set();
+            });
+        }
+
+        public void Dispose()
+        {
+            _isActive = false;
+            _store.Dispose();
+        }
+
+        [Fact]
+        public void RowsFollowTheRun_AreStoredUnderItsScanId_AndTheFilterReadsThemBack_ReadyForIssues()
+        {
+            DataAccess.ApplicationOptions.Update(new ApplicationOption { ApplicationPath = "/usr/bin/nmap", IsUseNMapApplicationWithoutInstaller = true });
+            DataAccess.ScanningMethods.Create(new ScanningMethod { DiscoveryType = DiscoveryType.IpRange, Target = "127.0.0.1-127.0.0.3", Enabled = true });
+            var viewModel = ViewModel();
+            viewModel.Items.Add(new AssetInformationItem { IpAddress = "left from the last run" });
+
+            CurrentApplication.NetworkExplorer.DiscoveryManager.DiscoverMethodsByType(DiscoveryType.IpRange);
+            Assert.True(_ended.Wait(TimeSpan.FromSeconds(60)));
+
+            var scanId = CurrentApplication.NetworkExplorer.ScanId;
+            Assert.True(viewModel.ComboBoxFilterIsEnabled);
+            Assert.Equal(3, viewModel.TotalScan);
+            Assert.Equal(0, viewModel.IpAddressesInQueue);
+            var stored = DataAccess.AssetScanInfos.ReadByScanId(scanId).OrderBy(a => a.IpAddress).ToList();
+            Assert.Equal(Loopback, stored.Select(a => a.IpAddress));
+            Assert.All(stored, a => Assert.Contains("Discovering started", a.DiscoveryStatus));
+            Assert.All(stored, a => Assert.EndsWith("- OK", a.NmapMessage));
+            // WMI can't run here: the row tells so, and the engine's error goes under its discovery.
+            Assert.All(stored, a => Assert.Equal(ExternalToolStatusType.NotExecute, a.WmiResult));
+            Assert.All(stored, a => Assert.Contains("WMI failed", a.DiscoveryStatus));
+
+            // "All IPs" reads the run's rows back; a later issue finds an issue list on them.
+            viewModel.UpdateAssetFilterList(2);
+            Assert.Equal(Loopback, viewModel.Items.Select(i => i.IpAddress).OrderBy(ip => ip));
+            CurrentApplication.EventSystem.Publish(new UpdateScanningIssuesEvent { DiscoveryTarget = new DiscoveryTarget { IpAddress = "127.0.0.2" } });
+            CurrentApplication.EventSystem.Publish(new UpdateScanningIssueInformationEvent
+            {
+                Data = new[] { new ScanningIssues { IpAddress = "127.0.0.2", Description = "SMBv1 enabled", Recommendation = "Disable it", Score = 5 } }
+            });
+            var row = viewModel.Items.Single(i => i.IpAddress == "127.0.0.2");
+            Assert.Equal("There are no user permissions.\nDescription: SMBv1 enabled\nRecommendation: Disable it", row.CriticalIssuesFullText);
+            Assert.Equal(5, row.IssueScore);
+        }
+
+        [Fact]
+        public void Filter_SplitsTheStoredRowsOnNoData_AndKeepsTheirIssues()
+        {
+            var service = new OptionsScanDetailsService();
+            service.SaveAssetScanInfoData(new[]
+            {
+                new AssetInformationItem { IpAddress = "127.0.0.1", NmapMessage = "Nmap: open 22/tcp ssh - OK", CriticalIssuesFullText = "Description: a\nRecommendation: b", IssueScore = 3 },
+                new AssetInformationItem { IpAddress = "127.0.0.2", NmapMessage = "No answer to ping - NO DATA" }
+            });
+
+            Assert.Equal(new[] { "127.0.0.1", "127.0.0.2" }, service.UpdateAssetFilterList(1).Select(i => i.IpAddress));
+            var withAsset = Assert.Single(service.UpdateAssetFilterList(3));
+            Assert.Equal("127.0.0.1", withAsset.IpAddress);
+            Assert.Equal(new[] { "Description: a", "Recommendation: b" }, withAsset.CriticalIssues);
+            Assert.Equal(3, withAsset.IssueScore);
+            Assert.Equal("127.0.0.2", Assert.Single(service.UpdateAssetFilterList(4)).IpAddress);
+            Assert.Equal(new[] { "-- Select --", "All IPs", "IPs with Asset", "IPs without Asset" }, service.FillAssetFilterList().Select(f => f.Name));
+        }
+
+        private OptionsScanDetailsViewModel ViewModel()
+        {
+            var viewModel = (OptionsScanDetailsViewModel)FormatterServices.GetUninitializedObject(typeof(OptionsScanDetailsViewModel));
+            typeof(OptionsScanDetailsViewModel).GetField("_syncLock", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(viewModel, new object());
+            viewModel.Service = new OptionsScanDetailsService();
+            Forward<ScanDetailsNotificationEvent>(viewModel, "OnScanDetailsNotificationEvent");
+            Forward<UpdateTotalScannedTargetsEvent>(viewModel, "OnUpdateTotalScannedTargetsEvent");
+            Forward<UpdateTotalForScanningEvent>(viewModel, "OnUpdateTotalForScanningEvent");
+            Forward<UpdateScanningInfoUiEvent>(viewModel, "OnUpdateScanningInfoUiEvent");
+            Forward<UpdateScanningIssuesEvent>(viewModel, "OnUpdateScanningIssuesEvent");
+            Forward<UpdateScanningIssueInformationEvent>(viewModel, "OnUpdateScanningIssueInformationEvent");
+            Forward<ScanningErrorEvent>(viewModel, "OnScanningErrorEvent");
+            return viewModel;
+        }
+
+        private void Forward<T>(OptionsScanDetailsViewModel viewModel, string handler)
+        {
+            var call = (Action<T>)Delegate.CreateDelegate(typeof(Action<T>), viewModel, handler);
+            CurrentApplication.EventSystem.Subscribe<T>(e =>
+            {
+                if (_isActive) call(e);
+            });
+        }
+    }
+}
