@@ -5,6 +5,7 @@ using System.Text.RegularExpressions;
 using TORBEBEX.ApplicationLogger;
 using TORBEBEX.Core.Helpers;
 using TORBEBEX.Desktop.Common;
+using CustomEvents = TORBEBEX.Desktop.Common.CustomEvents;
 using TORBEBEX.Desktop.Common.ValidationRules;
 
 namespace TORBEBEX.OptionsScanningMethodsModule.Services

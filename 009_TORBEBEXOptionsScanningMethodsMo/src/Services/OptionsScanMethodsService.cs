@@ -6,7 +6,6 @@ using TORBEBEX.ApplicationLogger;
 using TORBEBEX.Core.BOL.Entities;
 using TORBEBEX.Core.BOL.Managers;
 using TORBEBEX.Core.DAL;
-using TORBEBEX.Core.Interface;
 using TORBEBEX.Desktop.Common;
 using TORBEBEX.Desktop.Common.CustomEvents;
 using ServiceStack.Text;
@@ -170,12 +169,11 @@ namespace TORBEBEX.OptionsScanningMethodsModule.Services
             var builder = new StringBuilder();
             if (string.IsNullOrWhiteSpace(dbEntity.Description))
             {
-                builder.AppendLine($"Ip range {entity.StartIp}-{entity.EndIp}");
+                builder.Append($"Ip range {entity.StartIp}-{entity.EndIp}");
             }
-            builder.AppendLine(entity.Description);
+            builder.Append(entity.Description);
 
-            // Each AppendLine adds a trailing line break, so the stored description always ends
-            // with a newline and may hold two lines.
+            // A blank description is stored as "Ip range start-end"; any other is stored as given.
             dbEntity.Description = builder.ToString();
 
             if (entity.Id > 0 && DataAccess.ScanningMethods.ReadById(entity.Id) != null)
@@ -269,7 +267,6 @@ namespace TORBEBEX.OptionsScanningMethodsModule.Services
         {
             TorbebexLogger.GetLogger.Debug("Method: ActiveDirectoryDomainRemoveOuFilter Called");
             TorbebexLogger.GetLogger.Trace("Method: ActiveDirectoryDomainRemoveOuFilter Parameter {0}", entity.Dump());
-            DataAccess.MapScanningMethodSensitives.DeleteByScanningMethodId(entity.Id);
             DataAccess.OuFilters.Delete(entity.Id);
         }
 
@@ -282,6 +279,7 @@ namespace TORBEBEX.OptionsScanningMethodsModule.Services
         {
             TorbebexLogger.GetLogger.Debug("Method: ActiveDirectoryDomainRemove Called");
             TorbebexLogger.GetLogger.Trace("Method: ActiveDirectoryDomainRemove Parameter {0}", entity.Dump());
+            DataAccess.MapScanningMethodSensitives.DeleteByScanningMethodId(entity.Id);
             return DataAccess.ScanningMethods.Delete(entity.Id);
         }
 

@@ -10,7 +10,7 @@ namespace TORBEBEX.OptionsScanningMethodsModule.ViewModels
     using Microsoft.Practices.Prism.Commands;
     using Microsoft.Practices.Prism.Logging;
     using Microsoft.Practices.Prism.Mvvm;
-    using Microsoft.Practices.Unity;
+    using Unity;
     using MenuModule.ViewModels.Commands;
     using TORBEBEX.ApplicationLogger;
     using ServiceStack.Text;

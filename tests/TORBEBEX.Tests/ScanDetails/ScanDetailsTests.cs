@@ -8,15 +8,18 @@ using TORBEBEX.Core.BOL.Entities;
 using TORBEBEX.Core.DAL;
 using TORBEBEX.Desktop.Common;
 using TORBEBEX.Desktop.Common.CustomEvents;
+using TORBEBEX.MenuModule.ViewModels.Commands;
 using TORBEBEX.OptionsScanDetailsModule.Services;
 using TORBEBEX.OptionsScanDetailsModule.ViewModels;
+using TORBEBEX.OptionsScanningMethodsModule.Services;
 using TORBEBEX.Tests.Core;
 using Xunit;
 
 namespace TORBEBEX.Tests.ScanDetails
 {
     /// <summary>
-    /// The scan details screen (008) over engine runs on loopback addresses, with Debian's nmap.
+    /// The scan details screen (008) over a run on loopback addresses, with Debian's nmap, that the
+    /// scanning methods screen (009) starts.
     /// OptionsScanDetailsViewModel's constructor can't run here (BindingOperations is WPF), so the
     /// test builds the view model as the constructor does without that line and subscribes its own
     /// handlers, while the test runs, to the events the constructor subscribes them to.
@@ -28,13 +31,20 @@ namespace TORBEBEX.Tests.ScanDetails
 
         private readonly EmptyStore _store = new EmptyStore();
         private readonly ManualResetEventSlim _ended = new ManualResetEventSlim();
+        private readonly List<object> _published = new List<object>();
         private bool _isActive = true;
 
         public ScanDetailsTests()
         {
             CurrentApplication.EventSystem.Subscribe<ScanProcessStateEvent>(e =>
             {
-                if (_isActive && !e.IsRunning) _ended.Set();
+                if (!_isActive) return;
+                lock (_published) _published.Add(e);
+                if (!e.IsRunning) _ended.Set();
+            });
+            CurrentApplication.EventSystem.Subscribe<SelectScanQueueItemEvent>(e =>
+            {
+                if (_isActive) lock (_published) _published.Add(e);
             });
         }
 
@@ -45,15 +55,30 @@ namespace TORBEBEX.Tests.ScanDetails
         }
 
         [Fact]
-        public void RowsFollowTheRun_AreStoredUnderItsScanId_AndTheFilterReadsThemBack_ReadyForIssues()
+        public void ScanAllEnabledIpRanges_RowsFollowTheRun_AreStoredUnderItsScanId_AndTheFilterReadsThemBack_ReadyForIssues()
         {
             DataAccess.ApplicationOptions.Update(new ApplicationOption { ApplicationPath = "/usr/bin/nmap", IsUseNMapApplicationWithoutInstaller = true });
-            DataAccess.ScanningMethods.Create(new ScanningMethod { DiscoveryType = DiscoveryType.IpRange, Target = "127.0.0.1-127.0.0.3", Enabled = true });
+            var methods = new OptionsScanMethodsService();
+            methods.IpAddressUpdateRow(new IpAddressRange { StartIp = "127.0.0.1", EndIp = "127.0.0.3", IsPingEnable = true, IsWindowsEnable = true, IsEnabled = true });
+            methods.IpAddressUpdateRow(new IpAddressRange { StartIp = "127.0.0.4", EndIp = "127.0.0.4" });
             var viewModel = ViewModel();
             viewModel.Items.Add(new AssetInformationItem { IpAddress = "left from the last run" });
+            // What ScanningMethodsViewModel does when its scan-all button's command tells it to.
+            CurrentApplication.EventSystem.Subscribe<ScanAllEnabledIpAddressExecuteEvent>(e =>
+            {
+                if (_isActive) methods.ScanAllEnabledIpAddresses();
+            });
+            var scanAll = new ScanAllEnabledIpAddressesCommand();
 
-            CurrentApplication.NetworkExplorer.DiscoveryManager.DiscoverMethodsByType(DiscoveryType.IpRange);
+            scanAll.Execute(null);
+            Assert.False(scanAll.CanExecute(null));
             Assert.True(_ended.Wait(TimeSpan.FromSeconds(60)));
+            Assert.True(scanAll.CanExecute(null));
+            lock (_published)
+            {
+                Assert.True(_published[0] is ScanProcessStateEvent started && started.IsRunning);
+                Assert.IsType<SelectScanQueueItemEvent>(_published[1]);
+            }
 
             var scanId = CurrentApplication.NetworkExplorer.ScanId;
             Assert.True(viewModel.ComboBoxFilterIsEnabled);
