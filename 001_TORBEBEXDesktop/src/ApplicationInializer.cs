@@ -5,7 +5,6 @@ using TORBEBEX.Core.BOL.BusinessRules.ApplicationLoader;
 using TORBEBEX.Core.BOL.Loader;
 using TORBEBEX.Desktop.Common;
 using TORBEBEX.Desktop.Common.Helpers;
-using TORBEBEX.Desktop.Common.Models;
 using ServiceStack.Text;
 
 namespace TORBEBEX.Desktop

@@ -4,7 +4,7 @@ using Microsoft.Practices.Prism.Logging;
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.Regions;
 using Microsoft.Practices.Prism.UnityExtensions;
-using Microsoft.Practices.Unity;
+using Unity;
 using TORBEBEX.ApplicationLogger;
 using TORBEBEX.Core.BOL.Logger;
 using TORBEBEX.Core.BOL.Logger.Repositories.EnterpriseLibraryRepository;

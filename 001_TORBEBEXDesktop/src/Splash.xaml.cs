@@ -105,11 +105,11 @@ namespace TORBEBEX.Desktop
 
         private void buttonMinimize_OnClick(object sender, RoutedEventArgs e)
         {
-            TorbebexLogger.GetLogger.Debug("Method: buttonMinimize_OnClick - Finished");
+            TorbebexLogger.GetLogger.Debug("Method: buttonMinimize_OnClick - Start");
 
             WindowState = WindowState.Minimized;
 
-            TorbebexLogger.GetLogger.Debug("Method: buttonMinimize_OnClick - Start");
+            TorbebexLogger.GetLogger.Debug("Method: buttonMinimize_OnClick - Finished");
         }
 
         /// <summary>
