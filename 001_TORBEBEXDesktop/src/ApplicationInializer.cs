@@ -1,6 +1,5 @@
 using System;
 using TORBEBEX.ApplicationLogger;
-using TORBEBEX.Core;
 using TORBEBEX.Core.BOL.BusinessRules.ApplicationLoader;
 using TORBEBEX.Core.BOL.Loader;
 using TORBEBEX.Desktop.Common;

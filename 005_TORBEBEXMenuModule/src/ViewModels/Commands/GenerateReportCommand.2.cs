@@ -1,6 +1,5 @@
 using System;
 using TORBEBEX.ApplicationLogger;
-using TORBEBEX.Core;
 using TORBEBEX.Desktop.Common;
 using TORBEBEX.Desktop.Common.CustomEvents;
 using Microsoft.Practices.Prism.Modularity;
