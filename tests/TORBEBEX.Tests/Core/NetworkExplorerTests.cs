@@ -38,6 +38,7 @@ namespace TORBEBEX.Tests.Core
             Record<ScanDetailsNotificationEvent>();
             Record<ScanningErrorEvent>();
             Record<UpdateScanningIssuesEvent>();
+            Record<UpdateScanningIssueInformationEvent>();
             Record<ScanProcessStateEvent>();
         }
 
@@ -89,6 +90,8 @@ namespace TORBEBEX.Tests.Core
                 Assert.Equal(target == "127.0.0.2", nmap.NmapMessage.Contains("open 8888/tcp"));
                 Assert.Equal(ExternalToolStatusType.Reported, nmap.NmapStatus);
             }
+            var issue = Assert.Single(events.OfType<UpdateScanningIssueInformationEvent>().SelectMany(e => e.Data), i => i.Description.Contains("8888/tcp"));
+            Assert.Equal("127.0.0.2", issue.IpAddress);
             // WMI can't run here: its failure goes through the error path and the run goes on.
             Assert.All(events.OfType<ScanningErrorEvent>(), e => Assert.Contains("WMI failed", e.Message));
             Assert.Equal(new[] { 1, 2, 3 }, events.OfType<UpdateTotalScannedTargetsEvent>().Select(e => e.Count));

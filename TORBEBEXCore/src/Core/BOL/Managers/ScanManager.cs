@@ -70,7 +70,8 @@ namespace TORBEBEX.Core.BOL.Managers
 
         /// <summary>
         /// nmap from the stored path when the options say to use that file directly, else the one
-        /// on the system path. Its open ports go to the Nmap message, which ends with "- OK".
+        /// on the system path. Its open ports go to the Nmap message, which ends with "- OK", and
+        /// are the target's scanning issues.
         /// </summary>
         private void RunNmap(string target, CancellationToken token)
         {
@@ -111,6 +112,20 @@ namespace TORBEBEX.Core.BOL.Managers
                                   (openPorts.Count > 0 ? "open " + string.Join(", ", openPorts) : "no open port among the 100 most common") + " - OK",
                     NmapStatus = ExternalToolStatusType.Reported
                 });
+                // Each open port is an issue of the target, one point of its score.
+                if (openPorts.Count > 0)
+                {
+                    NetworkExplorer.Publish(token, new UpdateScanningIssueInformationEvent
+                    {
+                        Data = openPorts.Select(port => new ScanningIssues
+                        {
+                            IpAddress = target,
+                            Description = $"Port {port} is open.",
+                            Recommendation = "Close the port, or limit who can reach it, unless the service is needed.",
+                            Score = 1
+                        }).ToList()
+                    });
+                }
             }
             catch (Exception e)
             {
