@@ -266,9 +266,9 @@ namespace TORBEBEX.OptionsScanDetailsModule.ViewModels
                     item.WmiStatus = ExternalToolStatusType.Reported;
                 }
 
-                // "no data".ToUpper() gives "NO DATA", and Contains is case-sensitive, so only the
-                // upper-case text matches. This check runs second and overrides Reported.
-                if (item.NmapMessage.Contains("no data".ToUpper()))
+                // A WMI message that carries the upper-case "NO DATA" marks WMI as not run. This
+                // check runs second and overrides Reported.
+                if (item.WmiMessage.Contains("no data".ToUpper()))
                 {
                     item.WmiStatus = ExternalToolStatusType.NotExecute;
                 }

@@ -89,11 +89,15 @@ namespace TORBEBEX.Tests.Core
                 Assert.EndsWith("- OK", nmap.NmapMessage);
                 Assert.Equal(target == "127.0.0.2", nmap.NmapMessage.Contains("open 8888/tcp"));
                 Assert.Equal(ExternalToolStatusType.Reported, nmap.NmapStatus);
+                // WMI can't run here: only its own part of the row tells so.
+                var wmi = Assert.Single(rows, n => n.WmiMessage != null);
+                Assert.Contains("WMI failed", wmi.WmiMessage);
+                Assert.EndsWith("NO DATA", wmi.WmiMessage);
+                Assert.Equal(ExternalToolStatusType.NotExecute, wmi.WmiStatus);
             }
             var issue = Assert.Single(events.OfType<UpdateScanningIssueInformationEvent>().SelectMany(e => e.Data), i => i.Description.Contains("8888/tcp"));
             Assert.Equal("127.0.0.2", issue.IpAddress);
-            // WMI can't run here: its failure goes through the error path and the run goes on.
-            Assert.All(events.OfType<ScanningErrorEvent>(), e => Assert.Contains("WMI failed", e.Message));
+            Assert.Empty(events.OfType<ScanningErrorEvent>());
             Assert.Equal(new[] { 1, 2, 3 }, events.OfType<UpdateTotalScannedTargetsEvent>().Select(e => e.Count));
 
             Assert.Equal(3, CurrentApplication.CountScanningItems);

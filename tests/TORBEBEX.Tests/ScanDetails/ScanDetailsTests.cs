@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Threading;
@@ -69,10 +71,14 @@ namespace TORBEBEX.Tests.ScanDetails
                 if (_isActive) methods.ScanAllEnabledIpAddresses();
             });
             var scanAll = new ScanAllEnabledIpAddressesCommand();
+            // An open port gives 127.0.0.3 an issue, which marks its WMI Reported unless WMI gave no data.
+            var listener = new TcpListener(IPAddress.Parse("127.0.0.3"), 8888);
+            listener.Start();
 
             scanAll.Execute(null);
             Assert.False(scanAll.CanExecute(null));
             Assert.True(_ended.Wait(TimeSpan.FromSeconds(60)));
+            listener.Stop();
             Assert.True(scanAll.CanExecute(null));
             lock (_published)
             {
@@ -88,9 +94,12 @@ namespace TORBEBEX.Tests.ScanDetails
             Assert.Equal(Loopback, stored.Select(a => a.IpAddress));
             Assert.All(stored, a => Assert.Contains("Discovering started", a.DiscoveryStatus));
             Assert.All(stored, a => Assert.EndsWith("- OK", a.NmapMessage));
-            // WMI can't run here: the row tells so, and the engine's error goes under its discovery.
+            Assert.All(stored, a => Assert.Equal(ExternalToolStatusType.Reported, a.NmapResult));
+            // WMI can't run here: its part of the row tells so, and nmap's part stands.
             Assert.All(stored, a => Assert.Equal(ExternalToolStatusType.NotExecute, a.WmiResult));
-            Assert.All(stored, a => Assert.Contains("WMI failed", a.DiscoveryStatus));
+            Assert.All(stored, a => Assert.Contains("WMI failed", a.WmiMessage));
+            Assert.All(viewModel.Items, i => Assert.Equal(ExternalToolStatusType.Reported, i.NmapStatus));
+            Assert.All(viewModel.Items, i => Assert.Equal(ExternalToolStatusType.NotExecute, i.WmiStatus));
 
             // "All IPs" reads the run's rows back; a later issue finds an issue list on them.
             viewModel.UpdateAssetFilterList(2);

@@ -156,9 +156,13 @@ namespace TORBEBEX.Core.BOL.Managers
             TorbebexLogger.GetLogger.Warn("Method: PublishError - {0} failed on {1}: {2}", step, target, detail);
 
             var time = DateTime.Now.ToString("HH:mm:ss.fff");
-            Publish(token, step == ScanManager.WmiStep
-                ? new ScanDetailsNotificationEvent { Target = target, WmiMessage = $"{time} {step} did not run - NO DATA", WmiStatus = ExternalToolStatusType.NotExecute }
-                : new ScanDetailsNotificationEvent { Target = target, NmapMessage = $"{time} {step} did not run", NmapStatus = ExternalToolStatusType.NotExecute });
+            if (step == ScanManager.WmiStep)
+            {
+                // The screens read ScanningErrorEvent as a failure of the row's Nmap part.
+                Publish(token, new ScanDetailsNotificationEvent { Target = target, WmiMessage = $"{time} {step} failed: {detail} - NO DATA", WmiStatus = ExternalToolStatusType.NotExecute });
+                return;
+            }
+            Publish(token, new ScanDetailsNotificationEvent { Target = target, NmapMessage = $"{time} {step} did not run", NmapStatus = ExternalToolStatusType.NotExecute });
             Publish(token, new ScanningErrorEvent { Target = target, Message = $"{time} {step} failed: {detail}" });
         }
 
