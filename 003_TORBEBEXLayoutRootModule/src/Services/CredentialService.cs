@@ -311,11 +311,10 @@ namespace TORBEBEX.LayoutRootModule.Services
 
             #region Responsibility: Validate existent same target
 
-            // The exact Equals is case-sensitive even if ReadByTarget matches loosely. Excluding
-            // entityId lets a record keep its own name while it is being edited. Pass 0 for a new
-            // record.
+            // ReadByTarget ignores case, as the credential store does. Excluding entityId lets a
+            // record keep its own name while it is being edited. Pass 0 for a new record.
             var duplicated = DataAccess.Sensitives.ReadByTarget(target)
-                .Count(x => x.Target.Equals(target) && !x.Id.Equals(entityId));
+                .Count(x => !x.Id.Equals(entityId));
 
 
 

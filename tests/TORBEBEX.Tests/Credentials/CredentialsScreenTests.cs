@@ -92,6 +92,8 @@ namespace TORBEBEX.Tests.Credentials
             var id = AddCredential("Office");
 
             Assert.False(_dialogs.ValidateSensitiveTarget("Office", 0));
+            // The credential store ignores case: "office" would replace "Office"'s entry.
+            Assert.False(_dialogs.ValidateSensitiveTarget("office", 0));
             Assert.True(_dialogs.ValidateSensitiveTarget("Office", id));
             Assert.True(_dialogs.ValidateSensitiveTarget("Lab", 0));
         }
