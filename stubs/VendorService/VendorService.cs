@@ -1,8 +1,9 @@
 // Stand-in for the vendor's web services that the program calls: the metrics/feedback service
 // (MetricsServiceUrl) and the update service (UpdateServiceUrl). A small HTTP server on this machine:
 //   POST /metrics  appends the posted text (one event as JSON) as a line to the metrics file;
-//   GET  /version  answers the newest version, given on the command line.
-// Usage: TORBEBEX.VendorService.exe <newest version> [port, default 5080] [metrics file, default metrics.log]
+//   GET  /version  answers the newest version, given on the command line;
+//   GET  /installer  answers the bytes of the installer file given on the command line (404 without one).
+// Usage: TORBEBEX.VendorService.exe <newest version> [port, default 5080] [metrics file, default metrics.log] [installer file]
 using System;
 using System.IO;
 using System.Net;
@@ -17,12 +18,14 @@ namespace TORBEBEX.VendorService
         private readonly HttpListener _listener = new HttpListener();
         private readonly string _newestVersion;
         private readonly string _metricsFile;
+        private readonly string _installerFile;
         private readonly object _fileLock = new object();
 
-        public VendorServer(int port, string newestVersion, string metricsFile)
+        public VendorServer(int port, string newestVersion, string metricsFile, string installerFile = null)
         {
             _newestVersion = newestVersion;
             _metricsFile = metricsFile;
+            _installerFile = installerFile;
             _listener.Prefixes.Add($"http://localhost:{port}/");
         }
 
@@ -69,11 +72,18 @@ namespace TORBEBEX.VendorService
             var path = request.Url.AbsolutePath.TrimEnd('/');
             int status;
             string answer;
+            byte[] file = null;
 
             if (path == "/version" && request.HttpMethod == "GET")
             {
                 status = 200;
                 answer = _newestVersion;
+            }
+            else if (path == "/installer" && request.HttpMethod == "GET" && _installerFile != null)
+            {
+                status = 200;
+                answer = null;
+                file = File.ReadAllBytes(_installerFile);
             }
             else if (path == "/metrics" && request.HttpMethod == "POST")
             {
@@ -106,9 +116,9 @@ namespace TORBEBEX.VendorService
             }
 
             Console.WriteLine($"{DateTime.Now:s} {request.HttpMethod} {path} -> {status}");
-            var bytes = Encoding.UTF8.GetBytes(answer);
+            var bytes = file ?? Encoding.UTF8.GetBytes(answer);
             context.Response.StatusCode = status;
-            context.Response.ContentType = "text/plain; charset=utf-8";
+            context.Response.ContentType = file != null ? "application/octet-stream" : "text/plain; charset=utf-8";
             context.Response.ContentLength64 = bytes.Length;
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
             context.Response.Close();
@@ -121,16 +131,17 @@ namespace TORBEBEX.VendorService
         {
             if (args.Length < 1 || !Version.TryParse(args[0], out _))
             {
-                Console.Error.WriteLine("Usage: TORBEBEX.VendorService.exe <newest version> [port, default 5080] [metrics file, default metrics.log]");
+                Console.Error.WriteLine("Usage: TORBEBEX.VendorService.exe <newest version> [port, default 5080] [metrics file, default metrics.log] [installer file]");
                 return 1;
             }
 
             var port = args.Length > 1 ? int.Parse(args[1]) : 5080;
             var metricsFile = Path.GetFullPath(args.Length > 2 ? args[2] : "metrics.log");
-            using (var server = new VendorServer(port, args[0], metricsFile))
+            var installerFile = args.Length > 3 ? Path.GetFullPath(args[3]) : null;
+            using (var server = new VendorServer(port, args[0], metricsFile, installerFile))
             {
                 server.Start();
-                Console.WriteLine($"Vendor service stand-in on http://localhost:{port}/ (newest version {args[0]}, metrics in {metricsFile}). Ctrl+C stops it.");
+                Console.WriteLine($"Vendor service stand-in on http://localhost:{port}/ (newest version {args[0]}, metrics in {metricsFile}, installer {installerFile ?? "none"}). Ctrl+C stops it.");
                 var stop = new ManualResetEvent(false);
                 Console.CancelKeyPress += (sender, e) =>
                                           {

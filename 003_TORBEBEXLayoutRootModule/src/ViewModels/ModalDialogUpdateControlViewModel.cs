@@ -1,6 +1,7 @@
 #region Usings
 
 using System;
+using System.Configuration;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
@@ -25,7 +26,7 @@ namespace TORBEBEX.LayoutRootModule.ViewModels
         #region Properties
 
         private const string GreetingMessageOnFeedbackForm = "Please tell us why you do not want to update to the new version";
-        private readonly string _uriToDownloadUpdate = @"https://download.vendor.example/installs/torbebex/torbebex.exe";
+        private readonly string _uriToDownloadUpdate = ConfigurationManager.AppSettings["UpdateDownloadUrl"];
         public string UriToDownload => "https://portal.vendor.example/app/#/tools";
         public string TextUriToDownload => "C1 Tools Page";
         private readonly string _pathToSave = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), @"cnat.exe");

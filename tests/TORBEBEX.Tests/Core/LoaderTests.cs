@@ -153,42 +153,40 @@ namespace TORBEBEX.Tests.Core
         {
             var port = LocalService.FreePort();
             var content = Enumerable.Range(0, 400000).Select(i => (byte)i).ToArray();
+            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            File.WriteAllBytes(Path.Combine(folder, "installer.exe"), content);
             var release = new ManualResetEventSlim();
             var listener = new HttpListener();
             listener.Prefixes.Add($"http://localhost:{port}/");
             listener.Start();
-            // Serves the file whole at /full; at /stall it sends half, then waits to be released.
+            // Sends half of the file, then waits to be released.
             var serving = Task.Run(() =>
             {
-                for (var i = 0; i < 2; i++)
+                var context = listener.GetContext();
+                context.Response.ContentLength64 = content.Length;
+                try
                 {
-                    var context = listener.GetContext();
-                    context.Response.ContentLength64 = content.Length;
-                    var stall = context.Request.Url.AbsolutePath == "/stall";
-                    try
-                    {
-                        context.Response.OutputStream.Write(content, 0, stall ? content.Length / 2 : content.Length);
-                        context.Response.OutputStream.Flush();
-                        if (stall)
-                        {
-                            release.Wait(10000);
-                        }
-                        context.Response.Close();
-                    }
-                    catch (Exception)
-                    {
-                        context.Response.Abort();
-                    }
+                    context.Response.OutputStream.Write(content, 0, content.Length / 2);
+                    context.Response.OutputStream.Flush();
+                    release.Wait(10000);
+                    context.Response.Close();
+                }
+                catch (Exception)
+                {
+                    context.Response.Abort();
                 }
             });
 
-            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            Directory.CreateDirectory(folder);
+            var servicePort = LocalService.FreePort();
+            var service = new VendorServer(servicePort, "1.1.0", Path.Combine(folder, "metrics.log"), Path.Combine(folder, "installer.exe"));
+            service.Start();
             try
             {
+                // As the update dialog does with its UpdateDownloadUrl.
                 var loader = new UpdateLoader();
                 var progress = new SyncProgress();
-                await loader.LoadFile($"http://localhost:{port}/full", Path.Combine(folder, "cnat.exe"), progress, CancellationToken.None);
+                await loader.LoadFile($"http://localhost:{servicePort}/installer", Path.Combine(folder, "cnat.exe"), progress, CancellationToken.None);
                 Assert.Equal(content, File.ReadAllBytes(Path.Combine(folder, "cnat.exe")));
                 Assert.Equal(0, progress.Values.First());
                 Assert.Equal(100, progress.Values.Last());
@@ -206,6 +204,7 @@ namespace TORBEBEX.Tests.Core
                 release.Set();
                 await Task.WhenAny(serving, Task.Delay(10000));
                 listener.Close();
+                service.Dispose();
                 Directory.Delete(folder, true);
             }
         }
