@@ -52,18 +52,6 @@ namespace CredentialManagement
             }
         }
 
-        /// <summary>Removes the entry stored under Target; false when there is none.</summary>
-        public bool Delete()
-        {
-            lock (Sync)
-            {
-                var entries = ReadEntries();
-                if (entries.RemoveAll(e => IsTarget(e)) == 0) return false;
-                WriteEntries(entries);
-                return true;
-            }
-        }
-
         public void Dispose()
         {
             Password = null;

@@ -1,18 +1,12 @@
-// Stand-in for Enterprise Library Logging's Microsoft.Practices.EnterpriseLibrary.Logging: LogWriter,
-// which writes through NLog, and TraceManager built on a LogWriter.
-using NLog;
-
+// Stand-in for Enterprise Library Logging's Microsoft.Practices.EnterpriseLibrary.Logging: LogWriter
+// and TraceManager built on a LogWriter.
 namespace Microsoft.Practices.EnterpriseLibrary.Logging
 {
     /// <summary>
-    /// Writes log messages; the category names the NLog logger that receives them.
+    /// The log writer that a TraceManager is built on.
     /// </summary>
     public class LogWriter
     {
-        public void Write(object message, string category = "General")
-        {
-            LogManager.GetLogger(category).Info(message);
-        }
     }
 
     /// <summary>

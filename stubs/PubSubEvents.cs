@@ -4,8 +4,6 @@ namespace Microsoft.Practices.Prism.PubSubEvents
 {
     public enum ThreadOption
     {
-        PublisherThread,
-        UIThread,
-        BackgroundThread
+        PublisherThread
     }
 }

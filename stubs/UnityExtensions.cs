@@ -2,17 +2,13 @@
 // application on the Unity container (the real Unity package).
 using System.Linq;
 using System.Windows;
-using Microsoft.Practices.Prism.Logging;
 using Microsoft.Practices.Prism.Modularity;
-using NLog;
 using Unity;
 
 namespace Microsoft.Practices.Prism.UnityExtensions
 {
     public abstract class UnityBootstrapper
     {
-        private readonly ILoggerFacade _logger = new NLogLoggerFacade();
-
         protected IUnityContainer Container { get; private set; }
 
         protected ModuleCatalog ModuleCatalog { get; private set; }
@@ -25,31 +21,24 @@ namespace Microsoft.Practices.Prism.UnityExtensions
         /// </summary>
         public void Run()
         {
-            _logger.Log("Creating the module catalog.", Category.Debug, Priority.Low);
             ModuleCatalog = new ModuleCatalog();
             ConfigureModuleCatalog();
 
-            _logger.Log("Creating the Unity container.", Category.Debug, Priority.Low);
             Container = CreateContainer();
-            // The container resolves IUnityContainer to itself. This logger replaces any ILoggerFacade
-            // registered in CreateContainer.
-            Container.RegisterInstance(_logger);
+            // The container resolves IUnityContainer to itself.
             Container.RegisterInstance(ModuleCatalog);
             if (!Container.IsRegistered<IModuleManager>())
             {
                 Container.RegisterType<IModuleManager, ModuleManager>();
             }
 
-            _logger.Log("Creating the shell.", Category.Debug, Priority.Low);
             Shell = CreateShell();
             if (Shell != null)
             {
                 InitializeShell();
             }
 
-            _logger.Log("Initializing the modules.", Category.Debug, Priority.Low);
             InitializeModules();
-            _logger.Log("Bootstrapper sequence completed.", Category.Debug, Priority.Low);
         }
 
         protected virtual IUnityContainer CreateContainer()
@@ -76,17 +65,6 @@ namespace Microsoft.Practices.Prism.UnityExtensions
             foreach (var module in ModuleCatalog.Modules.Where(m => m.Mode == InitializationMode.WhenAvailable).ToList())
             {
                 moduleManager.LoadModule(module.Name);
-            }
-        }
-
-        private class NLogLoggerFacade : ILoggerFacade
-        {
-            private static readonly Logger Logger = LogManager.GetLogger("Prism");
-
-            public void Log(string message, Category category, Priority priority)
-            {
-                Logger.Log(category == Category.Warn ? LogLevel.Warn : category == Category.Info ? LogLevel.Info : LogLevel.Debug,
-                           "{0} (priority {1})", message, priority);
             }
         }
     }

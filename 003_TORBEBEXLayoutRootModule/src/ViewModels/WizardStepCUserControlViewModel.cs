@@ -12,7 +12,7 @@ namespace TORBEBEX.LayoutRootModule.ViewModels
 {
     /// <summary>
     /// This is the credentials step. Finish is enabled when the step is skipped or when a user name
-    /// and a password are given, the two that Finish needs to save the credential.
+    /// is given. The password is always accepted, and an empty password passes.
     /// </summary>
     public class WizardStepCUserControlViewModel : BindableBase, IInteractionRequestAware, IDataErrorInfo
     {
@@ -229,15 +229,7 @@ namespace TORBEBEX.LayoutRootModule.ViewModels
                         }
                         break;
                     case "UserPassword":
-                        if (string.IsNullOrEmpty(UserPassword))
-                        {
-                            result = "Please provide the password.";
-                            _isUserPasswordValid = false;
-                        }
-                        else
-                        {
-                            _isUserPasswordValid = true;
-                        }
+                        _isUserPasswordValid = true;
                         break;
                 }
             }

@@ -41,15 +41,5 @@ namespace TORBEBEX.Tests.Core
             Assert.Equal("TORBEBEX_Global", stored.Target);
             Assert.Null(Sensitive.GetCredentials("Unknown"));
         }
-
-        [Fact]
-        public void ApplicationOption_ShowsTheStoredOptions_AndAnEmptyOneBeforeAnyIsStored()
-        {
-            Assert.Null(CurrentApplication.ApplicationOption.AuthorName);
-
-            DataAccess.ApplicationOptions.Update(new ApplicationOption { AuthorName = "Ann" });
-
-            Assert.Equal("Ann", CurrentApplication.ApplicationOption.AuthorName);
-        }
     }
 }

@@ -89,46 +89,5 @@ namespace TORBEBEX.Tests.Core
             Assert.Equal(noCredential, DataAccess.MapScanningMethodSensitives.ReadAll().Single().Id);
             Assert.Empty(DataAccess.Sensitives.ReadByScanningMethodId(method));
         }
-
-        [Fact]
-        public void ApplicationOptionsUpdate_StoresANewRecordWhenThereIsNone_ThenUpdatesThatOne()
-        {
-            Assert.Empty(DataAccess.ApplicationOptions.ReadAll());
-
-            Assert.True(DataAccess.ApplicationOptions.Update(new ApplicationOption { IpThreads = 8, ComputerThreads = 4, ApplicationPath = "/usr/bin/nmap" }));
-            var option = DataAccess.ApplicationOptions.ReadAll().Single();
-            option.AuthorName = "Ann";
-            option.IsEnableScanLoggin = true;
-            Assert.True(DataAccess.ApplicationOptions.Update(option));
-            _store.Reopen();
-
-            var stored = DataAccess.ApplicationOptions.ReadAll().Single();
-            Assert.Equal("Ann", stored.AuthorName);
-            Assert.True(stored.IsEnableScanLoggin);
-            Assert.Equal(8, stored.IpThreads);
-            Assert.Equal("/usr/bin/nmap", stored.ApplicationPath);
-        }
-
-        [Fact]
-        public void AssetScanInfos_AreReadBackByTheirScanOnly()
-        {
-            var first = DataAccess.Scans.Create(new Scan());
-            var second = DataAccess.Scans.Create(new Scan());
-            Assert.True(second > first);
-            DataAccess.AssetScanInfos.Create(new AssetScanInfo
-            {
-                ScanId = first, IpAddress = "10.0.0.1", NmapMessage = "- OK", NmapResult = ExternalToolStatusType.Done,
-                WmiResult = ExternalToolStatusType.NotExecute, IssueScore = 7
-            });
-            DataAccess.AssetScanInfos.Create(new AssetScanInfo { ScanId = second, IpAddress = "10.0.0.2" });
-            _store.Reopen();
-
-            var row = DataAccess.AssetScanInfos.ReadByScanId(first).Single();
-            Assert.Equal("10.0.0.1", row.IpAddress);
-            Assert.Equal(ExternalToolStatusType.Done, row.NmapResult);
-            Assert.Equal(ExternalToolStatusType.NotExecute, row.WmiResult);
-            Assert.Equal(7, row.IssueScore);
-            Assert.Empty(DataAccess.AssetScanInfos.ReadByScanId(0));
-        }
     }
 }

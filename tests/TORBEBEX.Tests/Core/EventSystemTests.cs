@@ -36,22 +36,5 @@ namespace TORBEBEX.Tests.Core
             Assert.Equal("pong", calls[2]);
             Assert.Equal(3, calls.Count);
         }
-
-        [Fact]
-        public void BackgroundThreadSubscriber_RunsOnAnotherThread()
-        {
-            var delivered = new ManualResetEventSlim();
-            var thread = 0;
-            CurrentApplication.EventSystem.Subscribe<EventSystemTests>(p =>
-            {
-                thread = Thread.CurrentThread.ManagedThreadId;
-                delivered.Set();
-            }, ThreadOption.BackgroundThread);
-
-            CurrentApplication.EventSystem.Publish(this);
-
-            Assert.True(delivered.Wait(5000));
-            Assert.NotEqual(Thread.CurrentThread.ManagedThreadId, thread);
-        }
     }
 }

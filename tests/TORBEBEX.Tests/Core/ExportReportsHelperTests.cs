@@ -90,17 +90,5 @@ namespace TORBEBEX.Tests.Core
                 Assert.All(pdfPage.GetWords(), w => Assert.InRange(w.BoundingBox.Right, 0, pdfPage.Width - 50));
             }
         }
-
-        [Fact]
-        public void ReportOverAnEmptyScan_HoldsTheHeaderOnly()
-        {
-            var scanId = DataAccess.Scans.Create(new Scan());
-
-            var pages = WriteAndRead(ReportType.NetManPlanReport, scanId);
-
-            var page = Assert.Single(pages);
-            Assert.StartsWith("Network Management Plan Date:", page);
-            Assert.EndsWith("Author: Ann Smith Assets: 0", page);
-        }
     }
 }

@@ -125,30 +125,6 @@ namespace TORBEBEX.Tests.Core
         }
 
         [Fact]
-        public async Task MetricsEvent_IsAcceptedByTheVendorService_AndFailsWhenRefusedOrNotRunning()
-        {
-            var port = LocalService.FreePort();
-            var metricsFile = Path.GetTempFileName();
-            using (var server = new VendorServer(port, "1.0.0", metricsFile))
-            {
-                server.Start();
-                MetricsCollectionManager.ServiceUrl = $"http://localhost:{port}/metrics";
-                Assert.True(await MetricsCollectionManager.EventOccured(MetricsEvent.LogsEvent, "The scan was slow."));
-                var line = File.ReadAllLines(metricsFile).Single();
-                Assert.Contains("LogsEvent", line);
-                Assert.Contains("The scan was slow.", line);
-
-                MetricsCollectionManager.ServiceUrl = $"http://localhost:{port}/no-such-service";
-                Assert.False(await MetricsCollectionManager.EventOccured(MetricsEvent.WizardCompleted));
-            }
-
-            MetricsCollectionManager.ServiceUrl = $"http://localhost:{port}/metrics";
-            Assert.False(await MetricsCollectionManager.EventOccured(MetricsEvent.LogsEvent, "again"));
-            MetricsCollectionManager.ServiceUrl = null;
-            File.Delete(metricsFile);
-        }
-
-        [Fact]
         public async Task LoadFile_ReportsProgressToTheEnd_AndStopsWhenCancelled()
         {
             var port = LocalService.FreePort();

@@ -105,7 +105,6 @@ namespace TORBEBEX.Tests.Core
             Assert.Equal(3, explorer.ScanManager.ScanCounter);
             var job = Assert.Single(CurrentApplication.ScanJobParameters);
             Assert.Equal("127.0.0.1-127.0.0.3", job.Target);
-            Assert.Equal(3, job.TargetsCount);
             Assert.False(explorer.DiscoveryManager.IsRunning || explorer.ScanManager.IsRunning);
             Assert.False(explorer.DiscoveryManager.IsStartScanningCalled || explorer.ScanManager.IsStartScanningCalled);
             Assert.Null(explorer.DiscoveryManager.StartDate);

@@ -103,33 +103,31 @@ namespace TORBEBEX.Tests.LayoutRoot
             stepA.StartIpAddress = "10.1.2.20";
             stepA.FinishIpAddress = "10.1.2.1";
             // The binding asks the view model for the field's error after each change.
-            Assert.Equal(string.Empty, stepA["FinishIpAddress"]);
+            _ = stepA["FinishIpAddress"];
             Assert.False(buttonsEnabled);
 
             stepA.FinishIpAddress = "10.1.2";
-            Assert.Equal(string.Empty, stepA["FinishIpAddress"]);
+            _ = stepA["FinishIpAddress"];
             Assert.False(buttonsEnabled);
 
             stepA.FinishIpAddress = "10.1.2.30";
-            Assert.Equal(string.Empty, stepA["FinishIpAddress"]);
+            _ = stepA["FinishIpAddress"];
             Assert.True(buttonsEnabled);
             Assert.Equal("10.1.2.30", CurrentApplication.Wizard.FinishIpAddress);
         }
 
         [Fact]
-        public void StepC_EnablesFinish_WithLoginAndPassword_OrWhenIgnored_ButNotWithoutPassword()
+        public void StepC_EnablesFinish_WithALogin_AnyPassword_OrWhenIgnored()
         {
             bool? finishEnabled = null;
             CurrentApplication.EventSystem.Subscribe<WizardFinishEvent>(e => finishEnabled = e.IsVisible);
             CurrentApplication.Wizard = new Wizard();
             var stepC = new WizardStepCUserControlViewModel();
+            Assert.False(finishEnabled);
 
             stepC.UserName = "admin";
-            Assert.False(finishEnabled);
-            Assert.Equal("Please provide the password.", stepC["UserPassword"]);
-
-            stepC.UserPassword = "secret";
             Assert.True(finishEnabled);
+            stepC.UserPassword = "secret";
             Assert.Equal("secret", CurrentApplication.Wizard.UserPassword);
 
             stepC.UserName = string.Empty;

@@ -98,8 +98,7 @@ namespace TORBEBEX.Tests.Options
             var first = shown.WindowsScanningInformaiton.QueueTaskData.First();
             Assert.Equal(_scanned, first.Target);
             Assert.Equal(QueueTaskState.Processing, first.State);
-            var job = Assert.Single(CurrentApplication.ScanJobParameters);
-            Assert.Equal(250, job.TargetsCount);
+            Assert.Equal("127.0.0.1-127.0.0.250", Assert.Single(CurrentApplication.ScanJobParameters).Target);
 
             command.Execute(null);
             Assert.IsType<ClearQueueExecuteEvent>(Events().Last());

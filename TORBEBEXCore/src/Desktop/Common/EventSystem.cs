@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
-using System.Threading.Tasks;
-using System.Windows;
 using Microsoft.Practices.Prism.PubSubEvents;
 using TORBEBEX.ApplicationLogger;
 
@@ -10,29 +7,27 @@ namespace TORBEBEX.Desktop.Common
 {
     /// <summary>
     /// The application's events. A payload goes to every handler subscribed to its type, in the
-    /// order they subscribed. A handler runs on the publisher's thread before Publish returns,
-    /// unless it asked for the UI thread or a background thread. Handlers are held for the life of
-    /// the program. Any type can be a payload.
+    /// order they subscribed. A handler runs on the publisher's thread before Publish returns.
+    /// Handlers are held for the life of the program. Any type can be a payload.
     /// </summary>
     public class EventSystem
     {
-        private readonly Dictionary<Type, List<Subscription>> _subscriptions = new Dictionary<Type, List<Subscription>>();
+        private readonly Dictionary<Type, List<Delegate>> _subscriptions = new Dictionary<Type, List<Delegate>>();
         private readonly object _sync = new object();
 
         public void Publish<T>(T payload)
         {
             TorbebexLogger.GetLogger.Debug("Method: Publish {0} - Started", typeof(T).Name);
 
-            Subscription[] subscriptions;
+            Delegate[] handlers;
             lock (_sync)
             {
-                subscriptions = _subscriptions.TryGetValue(typeof(T), out var list) ? list.ToArray() : new Subscription[0];
+                handlers = _subscriptions.TryGetValue(typeof(T), out var list) ? list.ToArray() : new Delegate[0];
             }
 
-            foreach (var subscription in subscriptions)
+            foreach (var handler in handlers)
             {
-                var handler = (Action<T>)subscription.Handler;
-                Deliver(() => handler(payload), subscription.ThreadOption);
+                ((Action<T>)handler)(payload);
             }
 
             TorbebexLogger.GetLogger.Debug("Method: Publish {0} - Finished", typeof(T).Name);
@@ -45,55 +40,24 @@ namespace TORBEBEX.Desktop.Common
 
         public void Subscribe<T>(Action<T> handler)
         {
-            Subscribe(handler, ThreadOption.PublisherThread);
-        }
-
-        public void Subscribe<T>(Action<T> handler, ThreadOption threadOption)
-        {
             TorbebexLogger.GetLogger.Debug("Method: Subscribe {0} - Started/Finished", typeof(T).Name);
 
             lock (_sync)
             {
                 if (!_subscriptions.TryGetValue(typeof(T), out var list))
                 {
-                    _subscriptions[typeof(T)] = list = new List<Subscription>();
+                    _subscriptions[typeof(T)] = list = new List<Delegate>();
                 }
-                list.Add(new Subscription { Handler = handler, ThreadOption = threadOption });
+                list.Add(handler);
             }
         }
 
-        private static void Deliver(Action call, ThreadOption threadOption)
+        /// <summary>
+        /// As Subscribe; the handler runs on the publisher's thread, the only ThreadOption.
+        /// </summary>
+        public void Subscribe<T>(Action<T> handler, ThreadOption threadOption)
         {
-            switch (threadOption)
-            {
-                case ThreadOption.BackgroundThread:
-                    Task.Run(call);
-                    break;
-                case ThreadOption.UIThread:
-                    if (!DispatchToUiThread(call)) call();
-                    break;
-                default:
-                    call();
-                    break;
-            }
-        }
-
-        // Names WPF types, so it is kept apart: it runs only for UI-thread handlers, and the rest of
-        // the class also runs where WPF is missing. Without a running Application it returns false.
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private static bool DispatchToUiThread(Action call)
-        {
-            var dispatcher = Application.Current?.Dispatcher;
-            if (dispatcher == null) return false;
-            if (dispatcher.CheckAccess()) call();
-            else dispatcher.BeginInvoke(call);
-            return true;
-        }
-
-        private class Subscription
-        {
-            public Delegate Handler { get; set; }
-            public ThreadOption ThreadOption { get; set; }
+            Subscribe(handler);
         }
     }
 }

@@ -100,7 +100,6 @@ namespace TORBEBEX.Core.BOL.Managers
             {
                 int run;
                 CancellationToken token;
-                List<ScanJob> scanJobs;
                 lock (Sync)
                 {
                     if (_isRunActive)
@@ -115,8 +114,8 @@ namespace TORBEBEX.Core.BOL.Managers
                     _isListing = true;
                     _finishedCount = 0;
                     CountScanningItems = 0;
-                    _scanJobs = scanJobs = scanningMethods.Select(m => new ScanJob { Target = m.Target, DiscoveryType = m.DiscoveryType }).ToList();
-                    var option = ReadStoredOption();
+                    _scanJobs = scanningMethods.Select(m => new ScanJob { Target = m.Target, DiscoveryType = m.DiscoveryType }).ToList();
+                    var option = CurrentApplication.ApplicationOption;
                     DiscoveryManager.Start(option.IpThreads);
                     ScanManager.Start(option.ComputerThreads);
                     DiscoveryManager.StartDate = DateTime.Now;
@@ -126,7 +125,7 @@ namespace TORBEBEX.Core.BOL.Managers
                 Tell(new DataProcessingEvent { IsRunning = true });
                 // The scan details screen empties its grid for the new run.
                 Tell(new UpdateScanningInfoUiEvent { IsEnabled = false });
-                Task.Factory.StartNew(() => ListTargets(run, token, scanningMethods, scanJobs), TaskCreationOptions.LongRunning);
+                Task.Factory.StartNew(() => ListTargets(run, token, scanningMethods), TaskCreationOptions.LongRunning);
             }
 
             TorbebexLogger.GetLogger.Debug("Method: Discover - Finished");
@@ -197,7 +196,7 @@ namespace TORBEBEX.Core.BOL.Managers
             }
 
             _isRunActive = false;
-            var option = ReadStoredOption();
+            var option = CurrentApplication.ApplicationOption;
             DiscoveryManager.End(option.IpThreads);
             ScanManager.End(option.ComputerThreads);
             DiscoveryManager.StartDate = null;
@@ -230,19 +229,17 @@ namespace TORBEBEX.Core.BOL.Managers
         /// Lists the targets of every scanning method (each target once) and queues them for
         /// discovery. A method whose targets can't be listed is reported under its own Target.
         /// </summary>
-        private void ListTargets(int run, CancellationToken token, List<ScanningMethod> scanningMethods, List<ScanJob> scanJobs)
+        private void ListTargets(int run, CancellationToken token, List<ScanningMethod> scanningMethods)
         {
             TorbebexLogger.GetLogger.Debug("Method: ListTargets - Started");
 
             var tasks = new List<QueueTask>();
             var listed = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-            for (var i = 0; i < scanningMethods.Count; i++)
+            foreach (var scanningMethod in scanningMethods)
             {
-                var scanningMethod = scanningMethods[i];
                 try
                 {
                     var targets = DiscoveryManager.ListTargets(scanningMethod).ToList();
-                    scanJobs[i].TargetsCount = targets.Count;
                     tasks.AddRange(targets.Where(listed.Add).Select(t => new QueueTask { Target = t, ScanningMethod = scanningMethod }));
                 }
                 catch (Exception e)
@@ -291,11 +288,6 @@ namespace TORBEBEX.Core.BOL.Managers
             {
                 TorbebexLogger.GetLogger.Error(e, "Method: Tell - A handler of {0} failed", typeof(T).Name);
             }
-        }
-
-        private static ApplicationOption ReadStoredOption()
-        {
-            return DataAccess.ApplicationOptions.ReadAll().FirstOrDefault() ?? new ApplicationOption();
         }
 
         #endregion

@@ -232,7 +232,6 @@ namespace TORBEBEX.Core.BOL.Managers
                         return;
                     }
                     task.State = QueueTaskState.Processing;
-                    task.StartDate = DateTime.Now;
                 }
                 NetworkExplorer.Publish(token, new ScanProcessIPsEvent());
 
@@ -276,7 +275,7 @@ namespace TORBEBEX.Core.BOL.Managers
             lock (NetworkExplorer.Sync)
             {
                 return _tasks.Where(t => t.State == state)
-                    .Select(t => new QueueTask { Target = t.Target, State = t.State, StartDate = t.StartDate })
+                    .Select(t => new QueueTask { Target = t.Target, State = t.State })
                     .ToList();
             }
         }

@@ -1,4 +1,3 @@
-using System;
 using TORBEBEX.Core.BOL.Entities;
 
 namespace TORBEBEX.Core.BOL.Managers
@@ -16,11 +15,6 @@ namespace TORBEBEX.Core.BOL.Managers
     {
         public string Target { get; internal set; }
         public QueueTaskState State { get; internal set; }
-
-        /// <summary>
-        /// When the manager started the target; null while it awaits its turn.
-        /// </summary>
-        public DateTime? StartDate { get; internal set; }
 
         /// <summary>
         /// The scanning method that listed the target: its ping, Windows scan and credentials apply.

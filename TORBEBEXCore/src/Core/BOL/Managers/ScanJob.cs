@@ -9,10 +9,5 @@ namespace TORBEBEX.Core.BOL.Managers
     {
         public string Target { get; internal set; }
         public DiscoveryType DiscoveryType { get; internal set; }
-
-        /// <summary>
-        /// How many targets the method listed; 0 until they are listed.
-        /// </summary>
-        public int TargetsCount { get; internal set; }
     }
 }

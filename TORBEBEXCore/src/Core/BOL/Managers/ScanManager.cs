@@ -8,6 +8,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using CredentialManagement;
 using TORBEBEX.ApplicationLogger;
+using TORBEBEX.Core.BOL.BusinessRules.ApplicationLoader;
 using TORBEBEX.Core.BOL.Entities;
 using TORBEBEX.Core.DAL;
 using TORBEBEX.Desktop.Common.CustomEvents;
@@ -77,10 +78,7 @@ namespace TORBEBEX.Core.BOL.Managers
         {
             TorbebexLogger.GetLogger.Debug("Method: RunNmap - Started: {0}", target);
 
-            var option = DataAccess.ApplicationOptions.ReadAll().FirstOrDefault();
-            var path = option != null && option.IsUseNMapApplicationWithoutInstaller && !string.IsNullOrWhiteSpace(option.ApplicationPath)
-                           ? option.ApplicationPath
-                           : "nmap";
+            var path = LoaderNMapRule.NmapPath() ?? "nmap";
             try
             {
                 var startInfo = new ProcessStartInfo(path, NmapArguments + target)

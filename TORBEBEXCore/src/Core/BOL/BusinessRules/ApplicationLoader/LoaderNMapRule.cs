@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using TORBEBEX.ApplicationLogger;
-using TORBEBEX.Core.DAL;
+using TORBEBEX.Desktop.Common;
 
 namespace TORBEBEX.Core.BOL.BusinessRules.ApplicationLoader
 {
@@ -45,10 +45,7 @@ namespace TORBEBEX.Core.BOL.BusinessRules.ApplicationLoader
         {
             TorbebexLogger.GetLogger.Debug("Method: Validate - Started");
 
-            var option = DataAccess.ApplicationOptions.ReadAll().FirstOrDefault();
-            var path = option != null && option.IsUseNMapApplicationWithoutInstaller && !string.IsNullOrWhiteSpace(option.ApplicationPath)
-                           ? option.ApplicationPath
-                           : FindOnSystemPath();
+            var path = NmapPath();
             var result = path != null && Validate4NMAPPath(path);
 
             TorbebexLogger.GetLogger.Debug("Method: Validate - Finished: {0}", result);
@@ -98,6 +95,18 @@ namespace TORBEBEX.Core.BOL.BusinessRules.ApplicationLoader
                 TorbebexLogger.GetLogger.Warn(e, "Method: Validate4NMAPPath - The file could not be run");
                 return false;
             }
+        }
+
+        /// <summary>
+        /// The nmap that the stored options name when they say to use it directly, else the one
+        /// found on the system path; null when there is none. The scan runs this one.
+        /// </summary>
+        internal static string NmapPath()
+        {
+            var option = CurrentApplication.ApplicationOption;
+            return option.IsUseNMapApplicationWithoutInstaller && !string.IsNullOrWhiteSpace(option.ApplicationPath)
+                       ? option.ApplicationPath
+                       : FindOnSystemPath();
         }
 
         #endregion
