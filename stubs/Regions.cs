@@ -14,8 +14,8 @@ namespace Microsoft.Practices.Prism.Regions
     }
 
     /// <summary>
-    /// Hosts and registered views are kept for the whole application, not per instance, because the
-    /// container builds a new RegionManager for every module that asks for one.
+    /// Hosts and registered views are kept for the whole application, in static tables, because a
+    /// host that sets the attached RegionName property has no RegionManager instance to reach.
     /// </summary>
     public class RegionManager : IRegionManager
     {

@@ -118,8 +118,9 @@ namespace TORBEBEX.Desktop
 
 			result.RegisterType<ILoggerFacade, ElLoggerFacade>();
 			result.RegisterType<ILogger, LoggerElRepository>();
-			result.RegisterType<IModuleManager, ModuleManager>();
-			result.RegisterType<IRegionManager, RegionManager>();
+			// One module manager and one region manager for the shell and every module.
+			result.RegisterSingleton<IModuleManager, ModuleManager>();
+			result.RegisterSingleton<IRegionManager, RegionManager>();
 			result.RegisterType<IOptionsScanMethodsService, OptionsScanMethodsService>();
 			result.RegisterType<IOptionsCredentialsService, OptionsCredentialsService>();
 

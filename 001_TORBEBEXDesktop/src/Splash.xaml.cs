@@ -36,14 +36,14 @@ namespace TORBEBEX.Desktop
             {
                 TorbebexLogger.GetLogger.Info("Delegate: Loaded - Started");
 
-                // Declared before the callback so the lambda can capture it. Its value is assigned
-                // on the BeginInvoke line below, before the callback reads it.
+                // The callback ends the call with the result it is handed, which is there even
+                // when initialization finishes before BeginInvoke has returned.
                 IAsyncResult ar = null;
-                var callback = new AsyncCallback(_ =>
+                var callback = new AsyncCallback(result =>
                 {
                     // EndInvoke rethrows any exception from the initialize delegate here, on the
                     // callback thread, and in that case Close is never queued.
-                    App.Current.ApplicationInitialize.EndInvoke(ar);
+                    App.Current.ApplicationInitialize.EndInvoke(result);
                     // The callback runs on a pool thread, so closing the window is sent to the
                     // dispatcher.
                     Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Invoker(Close));

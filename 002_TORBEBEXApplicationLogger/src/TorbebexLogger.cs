@@ -20,8 +20,8 @@ namespace TORBEBEX.ApplicationLogger
             {
                 lock (syncObj)
                 {
-                    // Creation happens only once the setting is present; while it is missing or
-                    // blank this returns null, so callers must check for null.
+                    // While the setting is missing or blank the logger is built with every level
+                    // disabled, as for a level that does not parse, so callers never get null.
                     if (_logger == null)
                     {
                         const string TORBEBEXLoggerLevelKey = "Logger_Level";
@@ -36,6 +36,10 @@ namespace TORBEBEX.ApplicationLogger
                             Enum.TryParse(loggerLevel, out applicationLogType);
 
                             _logger = new ApplicationLogRepository(applicationLogType);
+                        }
+                        else
+                        {
+                            _logger = new ApplicationLogRepository(ApplicationLogType.None);
                         }
                     }
                     return _logger;

@@ -1,5 +1,9 @@
+using System;
+using System.IO;
 using TORBEBEX.ApplicationLogger;
 using TORBEBEX.ApplicationLogger.NLogRepository;
+using TORBEBEX.LayoutRootModule;
+using TORBEBEX.LayoutRootModule.Services;
 using Xunit;
 
 namespace TORBEBEX.Tests
@@ -17,6 +21,35 @@ namespace TORBEBEX.Tests
             Assert.True(logger.IsFatalEnabled);
             Assert.False(logger.IsDebugEnabled);
             logger.Info("logger test {0}", 1);
+        }
+
+        [Fact]
+        public void WithoutTheLoggerLevelSetting_EveryLevelIsOff_AndTheCodeThatLogsStillRuns()
+        {
+            var config = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".config");
+            File.WriteAllText(config, "<configuration />");
+            var domain = AppDomain.CreateDomain("without Logger_Level", null, new AppDomainSetup
+            {
+                ApplicationBase = AppDomain.CurrentDomain.BaseDirectory,
+                ConfigurationFile = config
+            });
+            try
+            {
+                domain.DoCallBack(RunWithoutTheSetting);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+                File.Delete(config);
+            }
+        }
+
+        // Runs in the domain without the setting; an exception fails the test.
+        private static void RunWithoutTheSetting()
+        {
+            if (TorbebexLogger.GetLogger.IsFatalEnabled) throw new InvalidOperationException("A level is on.");
+            new CredentialEntity();
+            new Module(null);
         }
 
         [Fact]

@@ -383,8 +383,8 @@ namespace TORBEBEX.LayoutRootModule.Services
                 sensitive = new Sensitive { Target = name };
             }
             // An edit keeps the record's Id, so the mappings that point at it keep it too. The
-            // secure store entry is keyed by the old Target, while the row takes the given name.
-
+            // secure store entry and the row are both keyed by the given name.
+            sensitive.Target = name;
 
             var result = sensitive.SaveCredentials(userLogin, userPassword);
 

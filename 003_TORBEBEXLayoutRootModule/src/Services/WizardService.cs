@@ -303,7 +303,7 @@ namespace TORBEBEX.LayoutRootModule.Services
             // Returns 0 so WizardSave treats the whole domain step as failed.
             if (domainId <= 0)
             {
-                Logger.Log(String.Format("Failed to create new Domain '{0}'", wizard.DomainName), Category.Warn, Priority.High);
+                Logger.Log(String.Format("Failed to create new Domain '{0}'", targetName), Category.Warn, Priority.High);
                 return 0;
             }
 

@@ -423,6 +423,8 @@ namespace TORBEBEX.LayoutRootModule.ViewModels
                 UserEmail = string.Empty;
             }
             ResetSendButton();
+            // The setters above opened the e-mail field from the text flag that was cleared just now.
+            SetEmailFieldAvalability();
         }
 
         /// <summary>

@@ -78,19 +78,30 @@ namespace TORBEBEX.LayoutRootModule.ViewModels
             CurrentApplication.EventSystem.Publish(new ModalDialogUpdateStartedEvent());
             Stopwatch stopWatch = new Stopwatch();
             stopWatch.Start();
-            Task s = await DownloadFile();
+            Task<Task> download = DownloadFile();
+            // This click's own token source: a later click, once this download is cancelled, makes
+            // its own.
+            CancellationTokenSource cts = _cts;
+            Task s = await download;
             stopWatch.Stop();
             if (s.Status == TaskStatus.RanToCompletion)
             {
-                if (stopWatch.ElapsedMilliseconds < 1000)
+                try
                 {
-                    await Task.Delay(1000 - (int)stopWatch.ElapsedMilliseconds, _cts.Token);
+                    if (stopWatch.ElapsedMilliseconds < 1000)
+                    {
+                        await Task.Delay(1000 - (int)stopWatch.ElapsedMilliseconds, cts.Token);
+                    }
+                    Application.Current.Shutdown();
+                    Process.Start(_pathToSave);
                 }
-                Application.Current.Shutdown();
-                Process.Start(_pathToSave);
+                catch (OperationCanceledException)
+                {
+                    // The update was cancelled during the delay: the program goes on.
+                }
             }
-            _cts.Dispose();
-            _cts = null;
+            cts.Dispose();
+            if (_cts == cts) _cts = null;
             TorbebexLogger.GetLogger.Debug("Method: OnSelectUpdateButtonCommand - Finished");
         }
 

@@ -4,6 +4,7 @@ using System.Security;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using Microsoft.Practices.Prism.Mvvm;
 using TORBEBEX.ApplicationLogger;
+using TORBEBEX.Core.BOL.Entities;
 using TORBEBEX.Desktop.Common;
 using TORBEBEX.Desktop.Common.CustomEvents;
 using ServiceStack.Text;
@@ -174,9 +175,8 @@ namespace TORBEBEX.LayoutRootModule.ViewModels
                 TorbebexLogger.GetLogger.Debug("Property SET: IsSkipStepC - Started");
 
                 SetProperty(ref _isSkipStepC, value);
-                // This writes the skip flag into Wizard.IsPasswordShow, the same field the
-                // IsPasswordShow setter writes, so the two settings overwrite each other.
-                Wizard.IsPasswordShow = _isSkipStepC;
+                // The skip flag goes where WizardSave reads it; the password-show setting stays.
+                Sensitive.IsIgnoreStepCredentional = _isSkipStepC;
                 OnWizardValidateStepCEvent(null);
             }
         }

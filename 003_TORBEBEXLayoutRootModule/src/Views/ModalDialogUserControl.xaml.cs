@@ -82,9 +82,6 @@ namespace TORBEBEX.LayoutRootModule.Views
 
             Action act = () =>
             {
-                // Focus is set before the DataContext check, so OK gets focus even when no view
-                // model is present.
-                OkButton.Focus();
                 var viewModel = (ModalDialogUserControlViewModel)DataContext;
                 if (viewModel != null)
                 {
@@ -171,6 +168,8 @@ namespace TORBEBEX.LayoutRootModule.Views
             TorbebexLogger.GetLogger.Debug("Method: ShowDialog - Started");
 
             Visibility = Visibility.Visible;
+            // OK takes the focus once the dialog is visible, so Enter and Escape reach it.
+            OkButton.Focus();
             // The parent stays disabled until HideHandlerDialog runs, so only this control's
             // buttons and Escape key can close it.
             _parent.IsEnabled = false;

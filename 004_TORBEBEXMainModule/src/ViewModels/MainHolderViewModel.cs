@@ -193,9 +193,8 @@ namespace TORBEBEX.MainModule.ViewModels
         {
             TorbebexLogger.GetLogger.Debug("Method: OnManageCredentialsEvent - Started");
             TorbebexLogger.GetLogger.Trace("Method: OnManageCredentialsEvent - Parameters {0}", entity.Dump());
-            // Unlike the other handlers, there is no else branch here: a ManageUsersEvent with any
-            // value other than Visible changes no panel, and the credentials panel stays as it
-            // was.
+            // Shows the credentials panel and collapses the others; a hide event collapses all
+            // six.
             if (entity.Visibility == Visibility.Visible)
             {
                 OptionsScanQueueVisibility = Visibility.Collapsed;
@@ -205,6 +204,7 @@ namespace TORBEBEX.MainModule.ViewModels
                 OptionsScanningMethodsVisibility = Visibility.Collapsed;
                 OptionsManageCredentialsVisibility = Visibility.Visible;
             }
+            else HideAllElements();
             TorbebexLogger.GetLogger.Debug("Method: OnManageCredentialsEvent - Finished");
         }
         #endregion
@@ -347,9 +347,8 @@ namespace TORBEBEX.MainModule.ViewModels
             set
             {
                 TorbebexLogger.GetLogger.Debug("Property Get: OptionsManageCredentialsVisibility - Started");
-                // Bound visibility for the credentials panel, shown by ManageUsersEvent. Only a
-                // Visible event changes it from the handler side; HideAllElements still collapses
-                // it when another panel's hide event arrives.
+                // Bound visibility for the credentials panel, shown by ManageUsersEvent and
+                // collapsed by any panel's hide event through HideAllElements.
                 SetProperty(ref _optionsManageCredentialsVisibility, value);
                 TorbebexLogger.GetLogger.Debug("Property Get: OptionsManageCredentialsVisibility - Finished");
                 // Written at Debug level, so this value appears whenever debug logging is on, not

@@ -260,12 +260,12 @@ namespace TORBEBEX.OptionsModule.ViewModels
                 SetProperty(ref _isUseNMapApplicationWithoutInstaller, value);
                 InnerSave(value, _optionItem.IsUseNMapApplicationWithoutInstaller);
 
-                // With the option off, or with no path set, this falls back to the parameterless
-                // rule check. That check can still show the incorrect-path dialog.
+                // With the option on but no path set, this falls back to the parameterless rule
+                // check. With the option off nothing is checked, so no dialog asks to disable it.
                 if (value && !string.IsNullOrEmpty(ApplicationPath))
                 {
                     ValidateNmapPath(ApplicationPath, value);
-                }else
+                }else if (value)
                 {
                     ValidateNmapPath();
                 }

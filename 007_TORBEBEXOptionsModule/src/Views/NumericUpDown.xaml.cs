@@ -26,7 +26,7 @@ namespace TORBEBEX.OptionsModule.Views
 
             if (textBoxNumber.Text != "")
             {
-                StartValue = Convert.ToInt16(textBoxNumber.Text);
+                StartValue = Convert.ToInt32(textBoxNumber.Text);
             }
 
             TORBEBEX.ApplicationLogger.TorbebexLogger.GetLogger.Debug("Method: UpdateStartValue - Finished");

@@ -113,8 +113,7 @@ namespace TORBEBEX.OptionsScanDetailsModule.Services
             // Process save file dialog box results 
             if (result == true)
             {
-                // Failures are only logged and never rethrown, so the caller gets no sign that the
-                // file was not written.
+                // A failure is logged and told to the user in an error dialog.
                 try
                 {
                     // Save Document
@@ -139,6 +138,7 @@ namespace TORBEBEX.OptionsScanDetailsModule.Services
                 {
                     TorbebexLogger.GetLogger.Error("Method: ExportToXmlFile - thrown and Exception ");
                     TorbebexLogger.GetLogger.Trace("Method: ExportToXmlFile - Exception Mesasge : {0}", ex.Message);
+                    CurrentApplication.EventSystem.Publish(new ModalDialogEvent { Title = "Export", Message = "The file could not be saved.", DialogType = ModalDialogType.Error });
                 }
             }
 
@@ -188,11 +188,11 @@ namespace TORBEBEX.OptionsScanDetailsModule.Services
         {
             foreach (AssetInformationItem item in items)
             {
-                // ScanId is read again for every item, so each row is stored under whatever value
-                // it holds at that moment.
+                // Without a scan one is created for the first item, and every row is stored under
+                // its id.
                 if (CurrentApplication.NetworkExplorer.ScanId == 0)
                 {
-                    DataAccess.Scans.Create(new Scan());
+                    CurrentApplication.NetworkExplorer.ScanId = DataAccess.Scans.Create(new Scan());
                 }
 
                 // This copies every field that FillAssetScanInfoData reads, so saving a list and

@@ -106,7 +106,11 @@ namespace TORBEBEX.OptionsScanDetailsModule.ViewModels
         /// </summary>
         private void OnClearAssetDataCommand()
         {
-            Items.Clear();
+            // Every reader and writer of the rows takes the lock the grid synchronizes on.
+            lock (_syncLock)
+            {
+                Items.Clear();
+            }
         }
         /// <summary>
         /// This method provide support for <see cref="ExportToTxtFileCommand"/> delegate command event
@@ -240,17 +244,20 @@ namespace TORBEBEX.OptionsScanDetailsModule.ViewModels
             
             // Items are saved before their WMI statuses are rewritten, so the saved data keeps the
             // statuses from the scan itself.
-            if (obj.IsEnabled)
+            lock (_syncLock)
             {
-                Service.SaveAssetScanInfoData(Items);
-                UpdateScanningInformationItemsOnScannFinished();
-            }
-            else
-            {
-                // When scanning is switched off, the filter returns to its default entry and the
-                // grid is emptied.
-                InitializeFilter();
-                Items.Clear();
+                if (obj.IsEnabled)
+                {
+                    Service.SaveAssetScanInfoData(Items);
+                    UpdateScanningInformationItemsOnScannFinished();
+                }
+                else
+                {
+                    // When scanning is switched off, the filter returns to its default entry and the
+                    // grid is emptied.
+                    InitializeFilter();
+                    Items.Clear();
+                }
             }
         }
         /// <summary>
@@ -313,23 +320,26 @@ namespace TORBEBEX.OptionsScanDetailsModule.ViewModels
         private void OnUpdateScanningIssueInformationEvent(UpdateScanningIssueInformationEvent obj)
         {
             TorbebexLogger.GetLogger.Debug("Method: OnUpdateScanningIssueInformationEvent - Started");
-            if (obj.Data != null)
+            lock (_syncLock)
             {
-                foreach (ScanningIssues scanningIssues in obj.Data)
+                if (obj.Data != null)
                 {
-                    // Issues whose IP address has no row in the grid are ignored. Each matching
-                    // issue adds two lines and adds its score to the running total.
-                    var item = _items.FirstOrDefault(a => a.IpAddress == scanningIssues.IpAddress);
-                    if (item != null)
+                    foreach (ScanningIssues scanningIssues in obj.Data)
                     {
-                        item.CriticalIssues.Add($"Description: {scanningIssues.Description}");
-                        item.CriticalIssues.Add($"Recommendation: {scanningIssues.Recommendation}");
-                        item.IssueScore += scanningIssues.Score;
-                        // The text fields are rebuilt from the whole list after every change. The
-                        // list now holds at least two entries, so the short text gets its trailing
-                        // ellipsis.
-                        item.CriticalIssuesFullText = SetFullCirticalIssueText(item.CriticalIssues);
-                        item.CriticalIssuesShortText = SetShortCirticalIssueText(item.CriticalIssues);
+                        // Issues whose IP address has no row in the grid are ignored. Each matching
+                        // issue adds two lines and adds its score to the running total.
+                        var item = _items.FirstOrDefault(a => a.IpAddress == scanningIssues.IpAddress);
+                        if (item != null)
+                        {
+                            item.CriticalIssues.Add($"Description: {scanningIssues.Description}");
+                            item.CriticalIssues.Add($"Recommendation: {scanningIssues.Recommendation}");
+                            item.IssueScore += scanningIssues.Score;
+                            // The text fields are rebuilt from the whole list after every change. The
+                            // list now holds at least two entries, so the short text gets its trailing
+                            // ellipsis.
+                            item.CriticalIssuesFullText = SetFullCirticalIssueText(item.CriticalIssues);
+                            item.CriticalIssuesShortText = SetShortCirticalIssueText(item.CriticalIssues);
+                        }
                     }
                 }
             }
@@ -342,21 +352,24 @@ namespace TORBEBEX.OptionsScanDetailsModule.ViewModels
         private void OnUpdateScanningIssuesEvent(UpdateScanningIssuesEvent obj)
         {
             TorbebexLogger.GetLogger.Debug("Method: OnUpdateScanningIssuesEvent - Started");
-            if (obj.DiscoveryTarget != null)
+            lock (_syncLock)
             {
-                var item = _items.FirstOrDefault(a => a.IpAddress == obj.DiscoveryTarget.IpAddress);
-                // The no-permission marker is added at most once per row, and a WMI status that
-                // was already set is kept.
-                if (item != null && !item.CriticalIssues.Contains("There are no user permissions."))
+                if (obj.DiscoveryTarget != null)
                 {
-                    if (item.WmiStatus == ExternalToolStatusType.NotSet)
+                    var item = _items.FirstOrDefault(a => a.IpAddress == obj.DiscoveryTarget.IpAddress);
+                    // The no-permission marker is added at most once per row, and a WMI status that
+                    // was already set is kept.
+                    if (item != null && !item.CriticalIssues.Contains("There are no user permissions."))
                     {
-                        item.WmiStatus = ExternalToolStatusType.NotExecute;
-                    }
+                        if (item.WmiStatus == ExternalToolStatusType.NotSet)
+                        {
+                            item.WmiStatus = ExternalToolStatusType.NotExecute;
+                        }
 
-                    item.CriticalIssues.Add("There are no user permissions.");
-                    item.CriticalIssuesFullText = SetFullCirticalIssueText(item.CriticalIssues);
-                    item.CriticalIssuesShortText = SetShortCirticalIssueText(item.CriticalIssues);
+                        item.CriticalIssues.Add("There are no user permissions.");
+                        item.CriticalIssuesFullText = SetFullCirticalIssueText(item.CriticalIssues);
+                        item.CriticalIssuesShortText = SetShortCirticalIssueText(item.CriticalIssues);
+                    }
                 }
             }
             TorbebexLogger.GetLogger.Debug("Method: OnUpdateScanningIssuesEvent - Finished");
@@ -560,13 +573,16 @@ namespace TORBEBEX.OptionsScanDetailsModule.ViewModels
         private void OnScanningErrorEvent(ScanningErrorEvent obj)
         {
             TorbebexLogger.GetLogger.Debug("Method: OnScanningErrorEvent - Started");
-            var item = _items.FirstOrDefault(a => a.IpAddress == obj.Target);
-            if (item != null)
+            lock (_syncLock)
             {
-                // The error text is added on a new line below the existing discovery status. The
-                // row's Nmap section then stops accepting updates.
-                item.DiscoveryStatus += $"\n" + obj.Message;
-                item.NmapStatus = ExternalToolStatusType.NotExecute;
+                var item = _items.FirstOrDefault(a => a.IpAddress == obj.Target);
+                if (item != null)
+                {
+                    // The error text is added on a new line below the existing discovery status. The
+                    // row's Nmap section then stops accepting updates.
+                    item.DiscoveryStatus += $"\n" + obj.Message;
+                    item.NmapStatus = ExternalToolStatusType.NotExecute;
+                }
             }
             TorbebexLogger.GetLogger.Debug("Method: OnScanningErrorEvent - Finished");
         }

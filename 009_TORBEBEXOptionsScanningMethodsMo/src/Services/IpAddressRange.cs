@@ -131,6 +131,14 @@ namespace TORBEBEX.OptionsScanningMethodsModule.Services
             // restored addresses.
             StartIp = backupCopy.StartIp;
             EndIp = backupCopy.EndIp;
+            IsEnabled = backupCopy.IsEnabled;
+            DescriptionShort = backupCopy.DescriptionShort;
+            Description = backupCopy.Description;
+            Timeout = backupCopy.Timeout;
+            IsPingEnable = backupCopy.IsPingEnable;
+            IsWindowsEnable = backupCopy.IsWindowsEnable;
+            CredentialsShort = backupCopy.CredentialsShort;
+            Credentials = backupCopy.Credentials;
             TorbebexLogger.GetLogger.Debug("Method: CancelEdit - Finished");
         }
         /// <summary>

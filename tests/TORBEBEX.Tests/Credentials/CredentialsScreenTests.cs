@@ -73,6 +73,10 @@ namespace TORBEBEX.Tests.Credentials
             Assert.Equal((id, "root"), (edited.Id, edited.Login));
             Assert.Equal("new secret", Sensitive.GetCredentials("Office").Password);
             Assert.Equal("Office", Assert.Single(data.Mappings).Credentials);
+
+            // A new name: the login is stored under it, where the edit dialog looks for it.
+            _dialogs.SetCredentialEntity(id, "Windows", "Head office", "root", "new secret");
+            Assert.Equal(("Head office", "root"), (_dialogs.GetCredentialEntity(id).Name, _dialogs.GetCredentialEntity(id).Login));
         }
 
         [Fact]

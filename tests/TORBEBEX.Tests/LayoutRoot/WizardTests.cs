@@ -117,7 +117,7 @@ namespace TORBEBEX.Tests.LayoutRoot
         }
 
         [Fact]
-        public void StepC_EnablesFinish_WithALogin_AnyPassword_OrWhenIgnored()
+        public void StepC_EnablesFinish_WithALogin_AnyPassword_OrWhenIgnored_WhichFinishReads()
         {
             bool? finishEnabled = null;
             CurrentApplication.EventSystem.Subscribe<WizardFinishEvent>(e => finishEnabled = e.IsVisible);
@@ -132,8 +132,12 @@ namespace TORBEBEX.Tests.LayoutRoot
 
             stepC.UserName = string.Empty;
             Assert.False(finishEnabled);
+            stepC.IsPasswordShow = true;
             stepC.IsSkipStepC = true;
             Assert.True(finishEnabled);
+            // The skip is what Finish reads; the password-show setting stays as it was.
+            Assert.True(Sensitive.IsIgnoreStepCredentional);
+            Assert.True(CurrentApplication.Wizard.IsPasswordShow);
         }
     }
 }

@@ -118,12 +118,15 @@ namespace TORBEBEX.Tests.ScanDetails
         public void Filter_SplitsTheStoredRowsOnNoData_AndKeepsTheirIssues()
         {
             var service = new OptionsScanDetailsService();
+            // Before any run there is no Scan: the rows are stored under one made for them.
+            CurrentApplication.NetworkExplorer.ScanId = 0;
             service.SaveAssetScanInfoData(new[]
             {
                 new AssetInformationItem { IpAddress = "127.0.0.1", NmapMessage = "Nmap: open 22/tcp ssh - OK", CriticalIssuesFullText = "Description: a\nRecommendation: b", IssueScore = 3 },
                 new AssetInformationItem { IpAddress = "127.0.0.2", NmapMessage = "No answer to ping - NO DATA" }
             });
 
+            Assert.NotEqual(0, CurrentApplication.NetworkExplorer.ScanId);
             Assert.Equal(new[] { "127.0.0.1", "127.0.0.2" }, service.UpdateAssetFilterList(1).Select(i => i.IpAddress));
             var withAsset = Assert.Single(service.UpdateAssetFilterList(3));
             Assert.Equal("127.0.0.1", withAsset.IpAddress);
@@ -131,6 +134,29 @@ namespace TORBEBEX.Tests.ScanDetails
             Assert.Equal(3, withAsset.IssueScore);
             Assert.Equal("127.0.0.2", Assert.Single(service.UpdateAssetFilterList(4)).IpAddress);
             Assert.Equal(new[] { "-- Select --", "All IPs", "IPs with Asset", "IPs without Asset" }, service.FillAssetFilterList().Select(f => f.Name));
+        }
+
+        [Fact]
+        public void RowsAddedByTheScan_WhileTheUserClearsTheGrid_TakeTurns()
+        {
+            // What the Clear button's command runs.
+            var clear = (Action)Delegate.CreateDelegate(typeof(Action), ViewModel(), "OnClearAssetDataCommand");
+            Exception failure = null;
+            var scan = new Thread(() =>
+            {
+                try
+                {
+                    for (var i = 0; i < 5000; i++)
+                        CurrentApplication.EventSystem.Publish(new ScanDetailsNotificationEvent { Target = "10.0.0." + i % 100 });
+                }
+                catch (Exception e)
+                {
+                    failure = e;
+                }
+            });
+            scan.Start();
+            while (scan.IsAlive) clear();
+            Assert.Null(failure);
         }
 
         private OptionsScanDetailsViewModel ViewModel()

@@ -94,7 +94,7 @@ namespace TORBEBEX.Tests.ScanningMethods
         }
 
         [Fact]
-        public void IpRange_IsRefusedUntilValid_ThenSavedOnUpdate_GetsCredentials_AndIsRemovedWithItsLinks()
+        public void IpRange_IsRefusedUntilValid_ThenSavedOnUpdate_UndoesACancelledEdit_GetsCredentials_AndIsRemovedWithItsLinks()
         {
             var updater = new IpAddressRangeUpdater(_service);
             var range = new IpAddressRange { StartIp = "127.0.0.9", EndIp = "127.0.0.1", Description = "Lab", IsPingEnable = true, Timeout = 500, IsEnabled = true };
@@ -118,6 +118,11 @@ namespace TORBEBEX.Tests.ScanningMethods
             // Set credentials saves the row again, then opens the credential dialog on it.
             var listed = Assert.Single(_service.GetScanningMethodData().IpAddressRangeList);
             Assert.Equal((stored.Id, "127.0.0.9", "127.0.0.20", "TORBEBEX_Global"), (listed.Id, listed.StartIp, listed.EndIp, listed.Credentials));
+            // The grid's row edit, cancelled: every field is put back.
+            listed.BeginEdit();
+            (listed.EndIp, listed.Description, listed.Timeout, listed.IsEnabled, listed.Credentials) = ("127.0.0.30", "Changed", 1, false, "Changed");
+            listed.CancelEdit();
+            Assert.Equal(("127.0.0.20", "Lab", 500, true, "TORBEBEX_Global"), (listed.EndIp, listed.Description, listed.Timeout, listed.IsEnabled, listed.Credentials));
             listed.IsWindowsEnable = true;
             _published.Clear();
             new IpAddressRangeAddCredential(_service).Execute(new List<IpAddressRange> { listed });
@@ -131,6 +136,12 @@ namespace TORBEBEX.Tests.ScanningMethods
             new IpAddressRangeRemover(_service).Execute(new List<IpAddressRange> { listed });
             Assert.Empty(DataAccess.ScanningMethods.ReadAll());
             Assert.Empty(Links(stored.Id));
+
+            // Set credentials on a new, unsaved row saves it, then opens the dialog on its new Id.
+            _published.Clear();
+            new IpAddressRangeAddCredential(_service).Execute(new List<IpAddressRange> { new IpAddressRange { StartIp = "127.0.0.5", EndIp = "127.0.0.6" } });
+            stored = Assert.Single(DataAccess.ScanningMethods.ReadAll());
+            Assert.Equal(("127.0.0.5-127.0.0.6", stored.Id), (stored.Target, Assert.IsType<CredentialConfigurationEvent>(Assert.Single(_published)).Id));
         }
 
         [Fact]

@@ -43,21 +43,16 @@ namespace TORBEBEX.OptionsScanningMethodsModule.ViewModels.Commands
                 {
                     IpAddressRange entity = entities.FirstOrDefault();
 
-                    // An Id of zero is skipped silently with no dialog; only ranges with a nonzero
-                    // Id get credential configuration.
-                    if (!entity.Id.Equals(0))
-                    {
-                        // The row is saved first and the id it returns, not entity.Id, is what the
-                        // credential event carries.
-                        long id = _service.IpAddressUpdateRow(entity);
+                    // The row is saved first and the id it returns, not entity.Id, is what the
+                    // credential event carries, so a new row (Id 0) gets its credentials too.
+                    long id = _service.IpAddressUpdateRow(entity);
 
-                        CurrentApplication.EventSystem.Publish(
-                            new CredentialConfigurationEvent
-                            {
-                                Id = id,
-                                CredentialConfigurationType = CredentialConfigurationType.IpAddressRange
-                            });
-                    }
+                    CurrentApplication.EventSystem.Publish(
+                        new CredentialConfigurationEvent
+                        {
+                            Id = id,
+                            CredentialConfigurationType = CredentialConfigurationType.IpAddressRange
+                        });
                 }
                 else
                 {

@@ -55,9 +55,10 @@ namespace TORBEBEX.Core.BOL.Managers
         public ScanManager ScanManager { get; }
 
         /// <summary>
-        /// The Scan row of the current (or last) run; 0 before the first run.
+        /// The Scan row of the current (or last) run; 0 before the first run, until the scan
+        /// details screen stores rows under a Scan of its own.
         /// </summary>
-        public long ScanId { get; private set; }
+        public long ScanId { get; set; }
 
         /// <summary>
         /// The targets of the current (or last) run; 0 until they are listed.
