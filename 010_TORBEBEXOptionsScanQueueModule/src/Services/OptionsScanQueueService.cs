@@ -34,8 +34,8 @@ namespace TORBEBEX.OptionsScanQueueModule.Services
             return new DiscoveringQueue
             {
                 ScanServerName = GetHostName(),
-                TotalScan = CurrentApplication.NetworkExplorer.DiscoveryManager.ScanCounter,
-                ScanStartDateTime = CurrentApplication.NetworkExplorer.DiscoveryManager.StartDate,
+                TotalScan = CurrentApplication.NetworkExplorer.DiscoveryManager?.ScanCounter ?? 0,
+                ScanStartDateTime = CurrentApplication.NetworkExplorer.DiscoveryManager?.StartDate,
                 IpScanningInformaiton = new ScanningInformation
                 {
                     DiscoveryQueueCount = GetdiscoveryTargetsQueue(),

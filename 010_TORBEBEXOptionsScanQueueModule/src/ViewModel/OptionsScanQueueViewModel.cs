@@ -33,10 +33,9 @@ namespace TORBEBEX.OptionsScanQueueModule.ViewModel
             TorbebexLogger.GetLogger.Debug("Method: OptionsScanQueueViewModel - Started");
 
             InitializeClearQueueCommand();
-            // Subscribed before the service exists, so an event raised before the next line
-            // finishes would reach UpdateUiData with a null service.
-            CurrentApplication.EventSystem.Subscribe<ScanProcessIPsEvent>(OnScanProcessIPsEvent);
+            // The service exists before the subscription, so an event raised at once finds it.
             _service = new OptionsScanQueueService();
+            CurrentApplication.EventSystem.Subscribe<ScanProcessIPsEvent>(OnScanProcessIPsEvent);
             ScanJobParameters = CurrentApplication.ScanJobParameters;
             // Fills the panel at construction so it is not blank until the first scan event.
             UpdateUiData(null);

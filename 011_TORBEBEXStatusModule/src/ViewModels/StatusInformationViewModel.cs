@@ -79,7 +79,7 @@ namespace TORBEBEX.StatusModule.ViewModels
         private void OnSampleStringEvent(CustomStringEvent obj)
         {
             TorbebexLogger.GetLogger.Debug("Method: OnSampleStringEvent - Started");
-            TorbebexLogger.GetLogger.Trace("Method: OnSampleStringEvent - Parameter", obj.Dump());
+            TorbebexLogger.GetLogger.Trace("Method: OnSampleStringEvent - Parameter {0}", obj.Dump());
 
             CurrentDateTime = obj.Message;
 
