@@ -38,7 +38,6 @@ namespace TORBEBEX.Desktop
 
                 // The callback ends the call with the result it is handed, which is there even
                 // when initialization finishes before BeginInvoke has returned.
-                IAsyncResult ar = null;
                 var callback = new AsyncCallback(result =>
                 {
                     // EndInvoke rethrows any exception from the initialize delegate here, on the
@@ -51,7 +50,7 @@ namespace TORBEBEX.Desktop
                     TorbebexLogger.GetLogger.Info("Delegate: Loaded - Async callback completed");
                 });
 
-                ar = App.Current.ApplicationInitialize.BeginInvoke(this,callback,null);
+                App.Current.ApplicationInitialize.BeginInvoke(this,callback,null);
 
                 TorbebexLogger.GetLogger.Info("Delegate: Loaded - Finish");
             };
