@@ -98,7 +98,7 @@ namespace TORBEBEX.Tests.Menu
         [Fact]
         public void RibbonItems_BindTheViewModelsCommands_WhoseExecutePublishesTheEventTheViewModelHandles()
         {
-            var xaml = File.ReadAllText(Path.Combine(RepositoryRoot(), "005_TORBEBEXMenuModule", "src", "Views", "RibbonMenuUserControl.xaml"));
+            var xaml = File.ReadAllText(Path.Combine(RepositoryRoot(), "TORBEBEX.MenuModule", "src", "Views", "RibbonMenuUserControl.xaml"));
             var bound = Regex.Matches(xaml, @"Command=""\{Binding (\w+)\}""").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
             Assert.Equal(10, bound.Count);
             foreach (var name in bound)
