@@ -3,7 +3,6 @@ using System.Text;
 using System.Windows;
 using TORBEBEX.ApplicationLogger;
 using TORBEBEX.Core.BOL.BusinessRules.ApplicationLoader;
-using TORBEBEX.Core.BOL.Loader;
 using TORBEBEX.Core.BOL.Logger;
 using TORBEBEX.Core.BOL.Logger.Repositories.EnterpriseLibraryRepository;
 using TORBEBEX.Desktop.Common;
@@ -344,10 +343,8 @@ namespace TORBEBEX.StatusModule.ViewModels
                     // Blank line between the heading and the first error message.
                     builder.AppendLine("");
 
-                    // The loader must be an ApplicationLoaderObject in restricted mode, otherwise
-                    // this cast throws during construction; with no errors only the heading and a
-                    // blank line are shown.
-                    foreach (BusinessRule error in ((ApplicationLoaderObject) CurrentApplication.Loader).Errors)
+                    // With no errors only the heading and a blank line are shown.
+                    foreach (BusinessRule error in CurrentApplication.Loader.Errors)
                     {
                         builder.AppendLine(error.ErrorMessage);
                         builder.AppendLine("");
