@@ -328,10 +328,7 @@ namespace TORBEBEX.StatusModule.ViewModels
 
             var builder = new StringBuilder();
 
-            // The mode is read once so the switch works on a single value.
-            var currentMode = CurrentApplication.Mode;
-
-            switch (currentMode)
+            switch (CurrentApplication.Mode)
             {
                 case TORBEBEX.Desktop.Common.ApplicationMode.FullMode:
                     builder.AppendLine("The application is running as Full application mode.");
