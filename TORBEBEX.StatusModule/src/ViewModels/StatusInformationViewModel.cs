@@ -61,7 +61,7 @@ namespace TORBEBEX.StatusModule.ViewModels
 
             // Subscriptions are made after all properties are set, so an event handled during
             // construction cannot be overwritten by the initial values.
-            CurrentApplication.EventSystem.Subscribe<CustomStringEvent>(OnSampleStringEvent);
+            CurrentApplication.EventSystem.Subscribe<CustomStringEvent>(OnCustomStringEvent);
             CurrentApplication.EventSystem.Subscribe<ScanProcessStateEvent>(OnScanProcessEvent);
 
             TorbebexLogger.GetLogger.Debug("Method: StatusInformationViewModel - Finished");
@@ -75,21 +75,21 @@ namespace TORBEBEX.StatusModule.ViewModels
         /// A posted status message replaces the date text for the rest of the session; nothing here
         /// restores the date.
         /// </summary>
-        private void OnSampleStringEvent(CustomStringEvent obj)
+        private void OnCustomStringEvent(CustomStringEvent entity)
         {
-            TorbebexLogger.GetLogger.Debug("Method: OnSampleStringEvent - Started");
-            TorbebexLogger.GetLogger.Trace("Method: OnSampleStringEvent - Parameter {0}", obj.Dump());
+            TorbebexLogger.GetLogger.Debug("Method: OnCustomStringEvent - Started");
+            TorbebexLogger.GetLogger.Trace("Method: OnCustomStringEvent - Parameter {0}", entity.Dump());
 
-            CurrentDateTime = obj.Message;
+            CurrentDateTime = entity.Message;
 
             // The color is reset on every message, so an error color never carries over to a later
             // normal message.
-            if (obj.IsErrorMessage)
+            if (entity.IsErrorMessage)
                 CurrentDateTimeColor = "Red";
             else
                 CurrentDateTimeColor = "Black";
 
-            TorbebexLogger.GetLogger.Debug("Method: OnSampleStringEvent - Finished");
+            TorbebexLogger.GetLogger.Debug("Method: OnCustomStringEvent - Finished");
         }
 
         /// <summary>
