@@ -35,16 +35,16 @@ namespace TORBEBEX.OptionsScanningMethodsModule.Views
         }
 
         private void ActiveDirectoryDomainRemoveItem_OnClick(object sender, RoutedEventArgs e) {
-            var dataGrid = dataGridActiveDirectoryDomain.SelectedItem as ActiveDirectoryInformation;
+            var selectedRow = dataGridActiveDirectoryDomain.SelectedItem as ActiveDirectoryInformation;
             // Only rows whose Id is still 0, meaning never saved, may be removed; saved rows and
             // an empty selection are ignored.
-            if (dataGrid == null || !Equals(dataGrid.Id, 0L)) return;
+            if (selectedRow == null || !Equals(selectedRow.Id, 0L)) return;
 
             var viewModel = (ScanningMethodsViewModel) DataContext;
             // The selected row must belong to the view model's list, or the click does nothing.
-            if (viewModel == null || !viewModel.ActiveDirectoryDomainList.Contains(dataGrid)) return;
+            if (viewModel == null || !viewModel.ActiveDirectoryDomainList.Contains(selectedRow)) return;
 
-            viewModel.ActiveDirectoryDomainList.Remove(dataGrid);
+            viewModel.ActiveDirectoryDomainList.Remove(selectedRow);
             // Refreshes the default view after the removal.
             CollectionViewSource.GetDefaultView(viewModel.ActiveDirectoryDomainList).Refresh();
         }
@@ -74,13 +74,13 @@ namespace TORBEBEX.OptionsScanningMethodsModule.Views
         /// Same rule as domain removal: only unsaved rows with Id 0.
         /// </summary>
         private void ActiveDirectoryDomainOuFilterRemoveItem_OnClick(object sender, RoutedEventArgs e) {
-            var dataGrid = dataGridActiveDirectoryOuFilter.SelectedItem as ActiveDirectoryOuFilter;
-            if (dataGrid == null || !Equals(dataGrid.Id, 0L)) return;
+            var selectedRow = dataGridActiveDirectoryOuFilter.SelectedItem as ActiveDirectoryOuFilter;
+            if (selectedRow == null || !Equals(selectedRow.Id, 0L)) return;
 
             var viewModel = (ScanningMethodsViewModel) DataContext;
-            if (viewModel == null || !viewModel.ActiveDirectoryOuFilterList.Contains(dataGrid)) return;
+            if (viewModel == null || !viewModel.ActiveDirectoryOuFilterList.Contains(selectedRow)) return;
 
-            viewModel.ActiveDirectoryOuFilterList.Remove(dataGrid);
+            viewModel.ActiveDirectoryOuFilterList.Remove(selectedRow);
             CollectionViewSource.GetDefaultView(viewModel.ActiveDirectoryOuFilterList).Refresh();
         }
 
@@ -108,13 +108,13 @@ namespace TORBEBEX.OptionsScanningMethodsModule.Views
         /// Same rule: only unsaved workgroups with Id 0.
         /// </summary>
         private void DataGridWorkgroupnRemoveItem_OnClick(object sender, RoutedEventArgs e) {
-            var dataGrid = dataGridWorkgroup.SelectedItem as Workgroup;
-            if (dataGrid == null || !Equals(dataGrid.Id, 0L)) return;
+            var selectedRow = dataGridWorkgroup.SelectedItem as Workgroup;
+            if (selectedRow == null || !Equals(selectedRow.Id, 0L)) return;
 
             var viewModel = (ScanningMethodsViewModel) DataContext;
-            if (viewModel == null || !viewModel.WorkgroupList.Contains(dataGrid)) return;
+            if (viewModel == null || !viewModel.WorkgroupList.Contains(selectedRow)) return;
 
-            viewModel.WorkgroupList.Remove(dataGrid);
+            viewModel.WorkgroupList.Remove(selectedRow);
             CollectionViewSource.GetDefaultView(viewModel.WorkgroupList).Refresh();
         }
     }
