@@ -24,14 +24,14 @@ namespace TORBEBEX.OptionsScanningMethodsModule.ViewModels
             BindingGroup bindingGroup = value as BindingGroup;
             // Items[0] is the row's bound item; if it is not an IpAddressRange the row passes
             // unchecked.
-            IpAddressRange vm = bindingGroup.Items[0] as IpAddressRange;
+            IpAddressRange range = bindingGroup.Items[0] as IpAddressRange;
 
-            if (vm != null)
+            if (range != null)
             {
                 Regex regex = new Regex(RegExValidationRules.IpAddress);
                 // Whitespace or null addresses count as invalid before the pattern is tried.
-                bool matchStartIp = !string.IsNullOrWhiteSpace(vm.StartIp) && regex.IsMatch(vm.StartIp);
-                bool matchEndIp = !string.IsNullOrWhiteSpace(vm.EndIp) && regex.IsMatch(vm.EndIp);
+                bool matchStartIp = !string.IsNullOrWhiteSpace(range.StartIp) && regex.IsMatch(range.StartIp);
+                bool matchEndIp = !string.IsNullOrWhiteSpace(range.EndIp) && regex.IsMatch(range.EndIp);
 
                 if (!matchStartIp || !matchEndIp)
                 {
