@@ -369,11 +369,11 @@ namespace TORBEBEX.OptionsScanningMethodsModule.ViewModels
         {
             TorbebexLogger.GetLogger.Debug("Method: OnIpAddressRangeAddRowCommand - Started");
 
-            var isRepeated = IpAddressRangeList.Count(x => string.IsNullOrWhiteSpace(x.StartIp)
-                                                           || string.IsNullOrWhiteSpace(x.EndIp)
-                                                           || string.IsNullOrWhiteSpace(x.Description));
+            var incompleteRows = IpAddressRangeList.Count(x => string.IsNullOrWhiteSpace(x.StartIp)
+                                                               || string.IsNullOrWhiteSpace(x.EndIp)
+                                                               || string.IsNullOrWhiteSpace(x.Description));
 
-            if (isRepeated.Equals(0))
+            if (incompleteRows.Equals(0))
             {
                 IpAddressRangeList.Insert(0, new IpAddressRange());
                 CollectionViewSource.GetDefaultView(IpAddressRangeList).Refresh();
@@ -389,9 +389,9 @@ namespace TORBEBEX.OptionsScanningMethodsModule.ViewModels
         {
             TorbebexLogger.GetLogger.Debug("Method: OnWorkgroupAddRowCommand - Started");
 
-            var nameOrTextEmpty = WorkgroupList.Count(x => string.IsNullOrWhiteSpace(x.Name));
+            var emptyNameRows = WorkgroupList.Count(x => string.IsNullOrWhiteSpace(x.Name));
 
-            if (nameOrTextEmpty.Equals(0))
+            if (emptyNameRows.Equals(0))
             {
                 WorkgroupList.Insert(0, new Workgroup());
                 CollectionViewSource.GetDefaultView(WorkgroupList).Refresh();
@@ -407,9 +407,9 @@ namespace TORBEBEX.OptionsScanningMethodsModule.ViewModels
         {
             TorbebexLogger.GetLogger.Debug("Method: OnActiveDirectoryDomainOuFilterAddRowCommand - Started");
 
-            var nameOrTextEmpty = ActiveDirectoryOuFilterList.Count(x => string.IsNullOrWhiteSpace(x.FilterName));
+            var emptyNameRows = ActiveDirectoryOuFilterList.Count(x => string.IsNullOrWhiteSpace(x.FilterName));
 
-            if (nameOrTextEmpty.Equals(0))
+            if (emptyNameRows.Equals(0))
             {
                 ActiveDirectoryOuFilterList.Insert(0, new ActiveDirectoryOuFilter());
                 CollectionViewSource.GetDefaultView(ActiveDirectoryOuFilterList).Refresh();
