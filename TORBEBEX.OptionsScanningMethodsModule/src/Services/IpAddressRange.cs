@@ -71,13 +71,13 @@ namespace TORBEBEX.OptionsScanningMethodsModule.Services
 
         public bool IsWindowsEnable { get; set; } // is windows enabled
 
-        public string CredentialsShort { get; set; } // crdentials short description
+        public string CredentialsShort { get; set; } // credentials short description
 
         public string Credentials { get; set; } // credentials
 
         #endregion
 
-        #region Instatiation
+        #region Instantiation
         public IpAddressRange()
         {
             TorbebexLogger.GetLogger.Debug("Method: IpAddressRange - Started");
@@ -142,7 +142,7 @@ namespace TORBEBEX.OptionsScanningMethodsModule.Services
             TorbebexLogger.GetLogger.Debug("Method: CancelEdit - Finished");
         }
         /// <summary>
-        /// Pushes changes from IpAddressRange obejct
+        /// Pushes changes from IpAddressRange object
         /// </summary>
         public void EndEdit()
         {

@@ -39,7 +39,7 @@ namespace TORBEBEX.OptionsScanningMethodsModule.ViewModels
 
         #endregion
 
-        #region Constuctors
+        #region Constructors
 
         public ScanningMethodsViewModel()
         {
