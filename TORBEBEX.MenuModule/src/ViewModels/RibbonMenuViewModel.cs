@@ -148,10 +148,10 @@ namespace TORBEBEX.MenuModule.ViewModels
                     // ModuleManager is resolved each time the event fires, not once at
                     // construction. If it resolves to null, loading is skipped but the screen
                     // event is still published.
-                    var x = UnityContainer.Resolve<ModuleManager>();
+                    var moduleManager = UnityContainer.Resolve<ModuleManager>();
                     
-                    if (x != null) {
-                        x.LoadModule("OptionsModule");
+                    if (moduleManager != null) {
+                        moduleManager.LoadModule("OptionsModule");
                     }
                    
                     CurrentApplication.EventSystem.Publish(new ScanningOptionsScreenEvent
@@ -226,11 +226,11 @@ namespace TORBEBEX.MenuModule.ViewModels
 
                    // Same load-then-publish order as the options item, using
                    // OptionsScanDetailsModule.
-                   var x = UnityContainer.Resolve<ModuleManager>();
+                   var moduleManager = UnityContainer.Resolve<ModuleManager>();
 
-                   if (x != null)
+                   if (moduleManager != null)
                    {
-                       x.LoadModule("OptionsScanDetailsModule");
+                       moduleManager.LoadModule("OptionsScanDetailsModule");
                    }
 
                    CurrentApplication.EventSystem.Publish(new ScanningOptionsQueueEvent
@@ -272,11 +272,11 @@ namespace TORBEBEX.MenuModule.ViewModels
                    TorbebexLogger.GetLogger.Info("Method: InitializeSelectScanningMethodsItemCommand delegate - Started");
 
                    // Same load-then-publish order, using OptionsScanningMethodsModule.
-                   var x = UnityContainer.Resolve<ModuleManager>();
+                   var moduleManager = UnityContainer.Resolve<ModuleManager>();
 
-                   if (x != null)
+                   if (moduleManager != null)
                    {
-                       x.LoadModule("OptionsScanningMethodsModule");
+                       moduleManager.LoadModule("OptionsScanningMethodsModule");
                    }
 
                    CurrentApplication.EventSystem.Publish(new ScanningMethodsEvent
@@ -305,11 +305,11 @@ namespace TORBEBEX.MenuModule.ViewModels
                    TorbebexLogger.GetLogger.Info("Method: InitializeManageUsersItemCommand  delegate - Started");
 
                    // Same load-then-publish order, using OptionsCredentialsModule.
-                   var x = UnityContainer.Resolve<ModuleManager>();
+                   var moduleManager = UnityContainer.Resolve<ModuleManager>();
 
-                   if (x != null)
+                   if (moduleManager != null)
                    {
-                       x.LoadModule("OptionsCredentialsModule");
+                       moduleManager.LoadModule("OptionsCredentialsModule");
                    }
 
                    CurrentApplication.EventSystem.Publish(new ManageUsersEvent
