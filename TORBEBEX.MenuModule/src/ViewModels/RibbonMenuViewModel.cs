@@ -55,7 +55,7 @@ namespace TORBEBEX.MenuModule.ViewModels
         {
             TorbebexLogger.GetLogger.Debug("Method: RibbonMenuViewModel - Started");
 
-            var x = new TraceManager(((LoggerElRepository) this.UnityContainer.Resolve<ILogger>()).LogWriter);
+            new TraceManager(((LoggerElRepository) this.UnityContainer.Resolve<ILogger>()).LogWriter);
 
             // Each call assigns one command property and most also subscribe a handler on
             // CurrentApplication.EventSystem; the properties have private setters, so they are
