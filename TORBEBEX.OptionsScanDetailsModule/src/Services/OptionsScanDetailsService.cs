@@ -30,13 +30,13 @@ namespace TORBEBEX.OptionsScanDetailsModule.Services
             // IPs" (2).
             switch (id)
             {
-                case 1:
+                case (long)ScanDetailFilterType.Select:
                     items = ScanInfoIntemsFullList(assetScanInfos);
                     break;
-                case 2:
+                case (long)ScanDetailFilterType.AllIPs:
                     items = ScanInfoIntemsFullList(assetScanInfos); // all items
                     break;
-                case 3:
+                case (long)ScanDetailFilterType.IPsWithAsset:
                     foreach (AssetScanInfo assetScanInfo in assetScanInfos)
                     {
                         // "No data".ToUpper() yields "NO DATA", and Contains is case-sensitive, so
@@ -49,7 +49,7 @@ namespace TORBEBEX.OptionsScanDetailsModule.Services
                         }
                     }
                     break;
-                case 4:
+                case (long)ScanDetailFilterType.IPsWithoutAsset:
                     foreach (AssetScanInfo assetScanInfo in assetScanInfos)
                     {
                         // This is the inverse of filter 3 for non-null messages. Rows with a null
@@ -153,24 +153,24 @@ namespace TORBEBEX.OptionsScanDetailsModule.Services
                 {
                     // IsSelected marks this entry as the initial choice. Since id 1 maps to the
                     // full list, the screen opens unfiltered.
-                    Id = 1,
+                    Id = (long)ScanDetailFilterType.Select,
                     IsSelected = true,
                     Name = ScanDetailFilterType.Select.GetDescription(),
                 },
                 new MappingEntitty
                 {
-                    Id = 2,
+                    Id = (long)ScanDetailFilterType.AllIPs,
                     Name = ScanDetailFilterType.AllIPs.GetDescription()
                 },
 
                 new MappingEntitty
                 {
-                    Id = 3,
+                    Id = (long)ScanDetailFilterType.IPsWithAsset,
                     Name = ScanDetailFilterType.IPsWithAsset.GetDescription()
                 },
                 new MappingEntitty
                 {
-                    Id = 4,
+                    Id = (long)ScanDetailFilterType.IPsWithoutAsset,
                     Name = ScanDetailFilterType.IPsWithoutAsset.GetDescription()
                 },
             };
@@ -220,7 +220,7 @@ namespace TORBEBEX.OptionsScanDetailsModule.Services
     public enum ScanDetailFilterType
     {
         /// <summary>
-        /// The numeric values must stay equal to the MappingEntitty ids and the switch cases in
+        /// The values serve as the MappingEntitty ids of the filter list and as the switch cases in
         /// UpdateAssetFilterList. Description supplies the text shown in the filter list.
         /// </summary>
         [Description("-- Select --")] Select = 1,
