@@ -80,7 +80,7 @@ namespace TORBEBEX.OptionsScanDetailsModule.Services
 
         private AssetInformationItem FillAssetScanInfoData(AssetScanInfo assetScanInfo)
         {
-            AssetInformationItem itemTemp = new AssetInformationItem
+            return new AssetInformationItem
             {
                 IpAddress = assetScanInfo.IpAddress,
                 DiscoveryStatus = assetScanInfo.DiscoveryStatus,
@@ -94,7 +94,6 @@ namespace TORBEBEX.OptionsScanDetailsModule.Services
                 CriticalIssuesFullText = assetScanInfo.IssuesFullString,
                 IssueScore = assetScanInfo.IssueScore,
             };
-            return itemTemp;
         }
 
         public void ExportToXmlFile(ObservableCollection<AssetInformationItem> items)
@@ -147,7 +146,7 @@ namespace TORBEBEX.OptionsScanDetailsModule.Services
 
         public List<MappingEntitty> FillAssetFilterList()
         {
-            List<MappingEntitty> lstAssets = new List<MappingEntitty>
+            return new List<MappingEntitty>
             {
                 new MappingEntitty
                 {
@@ -174,14 +173,11 @@ namespace TORBEBEX.OptionsScanDetailsModule.Services
                     Name = ScanDetailFilterType.IPsWithoutAsset.GetDescription()
                 },
             };
-
-            return lstAssets;
         }
 
         public int GetTotalScanedCount()
         {
-            int results = CurrentApplication.NetworkExplorer.ScanManager.ScanCounter;
-            return results;
+            return CurrentApplication.NetworkExplorer.ScanManager.ScanCounter;
         }
 
         public void SaveAssetScanInfoData(IEnumerable<AssetInformationItem> items)
@@ -197,7 +193,7 @@ namespace TORBEBEX.OptionsScanDetailsModule.Services
 
                 // This copies every field that FillAssetScanInfoData reads, so saving a list and
                 // reading it back by ScanId gives the same items, apart from DatabaseStatus.
-                AssetScanInfo assetScanInfoTemp = new AssetScanInfo
+                DataAccess.AssetScanInfos.Create(new AssetScanInfo
                 {
                     ScanId = CurrentApplication.NetworkExplorer.ScanId,
                     DiscoveryStatus = item.DiscoveryStatus,
@@ -209,8 +205,7 @@ namespace TORBEBEX.OptionsScanDetailsModule.Services
                     IssuesShortString = item.CriticalIssuesShortText,
                     IssuesFullString = item.CriticalIssuesFullText,
                     IssueScore = item.IssueScore,
-                };
-                DataAccess.AssetScanInfos.Create(assetScanInfoTemp);
+                });
             }
         }
 
