@@ -488,7 +488,7 @@ namespace TORBEBEX.OptionsScanDetailsModule.ViewModels
                     // longer appended.
                     if (!item.WmiMessage.Contains("Scanning finished"))
                     {
-                        item.WmiMessage += $"{entity.WmiMessage}";
+                        item.WmiMessage += entity.WmiMessage;
                     }
                 }
 
@@ -523,7 +523,7 @@ namespace TORBEBEX.OptionsScanDetailsModule.ViewModels
 
             if (!string.IsNullOrEmpty(entity.NmapMessage))
             {
-                item.NmapMessage += $"{entity.NmapMessage}";
+                item.NmapMessage += entity.NmapMessage;
             }
             else
             {
@@ -533,11 +533,11 @@ namespace TORBEBEX.OptionsScanDetailsModule.ViewModels
                     // column. Any other discovery message is added to the Nmap text.
                     if (entity.DiscoveryStatusMessage.Contains("Scanning started"))
                     {
-                        item.DiscoveryStatus += $"{entity.DiscoveryStatusMessage}";
+                        item.DiscoveryStatus += entity.DiscoveryStatusMessage;
                     }
                     else
                     {
-                        item.NmapMessage += $"{entity.DiscoveryStatusMessage}";
+                        item.NmapMessage += entity.DiscoveryStatusMessage;
                     }
                 }
             }
@@ -580,7 +580,7 @@ namespace TORBEBEX.OptionsScanDetailsModule.ViewModels
                 {
                     // The error text is added on a new line below the existing discovery status. The
                     // row's Nmap section then stops accepting updates.
-                    item.DiscoveryStatus += $"\n" + obj.Message;
+                    item.DiscoveryStatus += "\n" + obj.Message;
                     item.NmapStatus = ExternalToolStatusType.NotExecute;
                 }
             }
