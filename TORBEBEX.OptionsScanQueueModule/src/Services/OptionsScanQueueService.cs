@@ -118,9 +118,7 @@ namespace TORBEBEX.OptionsScanQueueModule.Services
                 return new List<QueueTask>();
             }
 
-            var queueData = CurrentApplication.NetworkExplorer.DiscoveryManager.GetQueueTasks(count);
-
-            return queueData;
+            return CurrentApplication.NetworkExplorer.DiscoveryManager.GetQueueTasks(count);
         }
 
         private int GetdiscoveryTargetsQueue()
@@ -144,9 +142,7 @@ namespace TORBEBEX.OptionsScanQueueModule.Services
                 return 0;
             }
 
-            int result = CurrentApplication.NetworkExplorer.DiscoveryManager.AwaitingCount;
-
-            return result;
+            return CurrentApplication.NetworkExplorer.DiscoveryManager.AwaitingCount;
         }
 
         int GetDiscoveringQueueRunningCount()
@@ -158,9 +154,7 @@ namespace TORBEBEX.OptionsScanQueueModule.Services
                 return 0;
             }
 
-            int result = CurrentApplication.NetworkExplorer.DiscoveryManager.ProcessingCount;
-
-            return result;
+            return CurrentApplication.NetworkExplorer.DiscoveryManager.ProcessingCount;
         }
 
         List<QueueTask> GetScanQueue(int count)
@@ -173,9 +167,7 @@ namespace TORBEBEX.OptionsScanQueueModule.Services
                 return new List<QueueTask>();
             }
 
-            var queueData = CurrentApplication.NetworkExplorer.ScanManager.GetQueueTasks(count);
-
-            return queueData;
+            return CurrentApplication.NetworkExplorer.ScanManager.GetQueueTasks(count);
         }
 
         int GetScanningQueueOnHold()
@@ -187,9 +179,7 @@ namespace TORBEBEX.OptionsScanQueueModule.Services
                 return 0;
             }
 
-            int result = CurrentApplication.NetworkExplorer.ScanManager.AwaitingCount;
-
-            return result;
+            return CurrentApplication.NetworkExplorer.ScanManager.AwaitingCount;
         }
         int GetScanningQueueRunningCount()
         {
@@ -200,18 +190,14 @@ namespace TORBEBEX.OptionsScanQueueModule.Services
                 return 0;
             }
 
-            int result = CurrentApplication.NetworkExplorer.ScanManager.ProcessingCount;
-
-            return result;
+            return CurrentApplication.NetworkExplorer.ScanManager.ProcessingCount;
         }
 
         string GetHostName()
         {
             TorbebexLogger.GetLogger.Debug("Method: GetHostName - Started");
 
-            var result = new LocalIpHelper().GetLocalHostName();
-
-            return result;
+            return new LocalIpHelper().GetLocalHostName();
         }
         #endregion Private Methods
     }
