@@ -68,7 +68,7 @@ namespace TORBEBEX.OptionsScanQueueModule.Services
                 CurrentApplication.NetworkExplorer.DiscoveryManager.StopScanning();
             }
 
-            //clear scaninng queue
+            //clear scanning queue
             if (CurrentApplication.NetworkExplorer.ScanManager != null)
             {
                 CurrentApplication.NetworkExplorer.ScanManager.IsCanceling = true;
@@ -93,7 +93,7 @@ namespace TORBEBEX.OptionsScanQueueModule.Services
                 CurrentApplication.NetworkExplorer.DiscoveryManager.StopScanning();
             }
 
-            //clear scaninng queue
+            //clear scanning queue
             if (CurrentApplication.NetworkExplorer.ScanManager != null)
             {
                 CurrentApplication.NetworkExplorer.ScanManager.StopScanning();
