@@ -73,7 +73,7 @@ namespace TORBEBEX.OptionsCredentialsModule.Services
         {
             TorbebexLogger.GetLogger.Debug($"Method: {nameof(GetCredentialsString)} - Started");
 
-            var data = group.Where(g => g.Sensitive != null).Select(g => g.Sensitive.Target).ToList(); ;
+            var data = group.Where(g => g.Sensitive != null).Select(g => g.Sensitive.Target).ToList();
 
             TorbebexLogger.GetLogger.Debug($"Method: {nameof(GetCredentialsString)} - Finished");
 
