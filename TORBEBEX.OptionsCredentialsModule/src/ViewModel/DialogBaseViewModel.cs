@@ -6,7 +6,7 @@ namespace TORBEBEX.OptionsCredentialsModule.ViewModel
 {
     /// <summary>
     /// Base for dialog view models; both commands have private setters and are never assigned here,
-    /// so they stay null unless a subclass sets them.
+    /// so they are always null.
     /// </summary>
     public class DialogBaseViewModel : BindableBase
     {
