@@ -288,17 +288,16 @@ namespace TORBEBEX.OptionsModule.ViewModels
             TorbebexLogger.GetLogger.Debug("Method: ValidateNmapPath - Finished");
         }
         /// <summary>
-        /// The parameter shadows the property of the same name. The caller passes the flag
-        /// explicitly.
+        /// The caller passes the flag explicitly.
         /// </summary>
-        private void ValidateNmapPath(string strPath, bool IsUseNMapApplicationWithoutInstaller)
+        private void ValidateNmapPath(string strPath, bool isUseNMapApplicationWithoutInstaller)
         {
             TorbebexLogger.GetLogger.Debug("Method: ValidateNmapPath - Started");
             TorbebexLogger.GetLogger.Trace("Method: ValidateNmapPath- Parameters {0}", strPath.Dump());
-            TorbebexLogger.GetLogger.Trace("Method: ValidateNmapPath- Parameters {0}", IsUseNMapApplicationWithoutInstaller.Dump());
+            TorbebexLogger.GetLogger.Trace("Method: ValidateNmapPath- Parameters {0}", isUseNMapApplicationWithoutInstaller.Dump());
             if (!new LoaderNMapRule().Validate4NMAPPath(strPath))
             {
-                if (IsUseNMapApplicationWithoutInstaller)
+                if (isUseNMapApplicationWithoutInstaller)
                 {
                     CurrentApplication.EventSystem.Publish(new ModalDialogEvent
                     {
