@@ -168,8 +168,7 @@ namespace TORBEBEX.OptionsModule.ViewModels
                 InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal)
             };
 
-            var result = openFileDialog.ShowDialog();
-            if (result == true)
+            if (openFileDialog.ShowDialog() == true)
             {
                 // Assigning through the property saves and validates the chosen file at once.
                 ApplicationPath = openFileDialog.FileName;
