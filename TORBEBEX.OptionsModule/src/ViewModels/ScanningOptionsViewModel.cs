@@ -87,8 +87,7 @@ namespace TORBEBEX.OptionsModule.ViewModels
                 AuthorName = _optionItem.AuthorName;
 
             // Set after ApplicationPath, so path validation here sees the loaded path. When the
-            // flag is false, this still runs the parameterless LoaderNMapRule check, which can
-            // raise a dialog on load.
+            // flag is false, nothing is checked, so no dialog is raised on load.
             IsUseNMapApplicationWithoutInstaller = _optionItem.IsUseNMapApplicationWithoutInstaller;
             TorbebexLogger.GetLogger.Debug("Method: Initialize - Finished");
         }
