@@ -19,12 +19,12 @@ namespace TORBEBEX.Desktop
         {
             TorbebexLogger.GetLogger.Debug("Method: Initialize - Started");
 
-            var am = new ApplicationLoader();
-            entity.SetApplicationVersion(am.GetApplicationVersionShort().ToUiApplicationVersion());
+            var loader = new ApplicationLoader();
+            entity.SetApplicationVersion(loader.GetApplicationVersionShort().ToUiApplicationVersion());
             // Handlers are attached before IsValid so that progress raised during validation
             // reaches the splash.
-            am.OnStartProcessing += entity.SetProgressMessage;
-            am.OnFinishProcessing += (operationResult, message,progress) =>
+            loader.OnStartProcessing += entity.SetProgressMessage;
+            loader.OnFinishProcessing += (operationResult, message,progress) =>
                                          {
                                              TorbebexLogger.GetLogger.Info("Delegate: OnFinishProcessing - Started");
                                              var parameters = new {operationResult, message, progress};
@@ -45,13 +45,13 @@ namespace TORBEBEX.Desktop
 
                                              TorbebexLogger.GetLogger.Info("Delegate: OnFinishProcessing - Finished");
                                          };
-            am.IsValid();
+            loader.IsValid();
 
             // Mode and NeedsUpdate are read later by Bootstrapper.InitializeModules, so they must
             // be set before it runs.
-            CurrentApplication.Loader = am;
-            CurrentApplication.Mode = am.Errors.ToApplicationMode<BusinessRule>();
-            CurrentApplication.NeedsUpdate = am.NeedUpdate;
+            CurrentApplication.Loader = loader;
+            CurrentApplication.Mode = loader.Errors.ToApplicationMode<BusinessRule>();
+            CurrentApplication.NeedsUpdate = loader.NeedUpdate;
 
             TorbebexLogger.GetLogger.Debug("Method: Initialize - Finished");
         }
