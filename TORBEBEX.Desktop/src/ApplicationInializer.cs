@@ -15,32 +15,32 @@ namespace TORBEBEX.Desktop
         /// results in CurrentApplication. It runs off the UI thread, so the splash setters marshal
         /// to the dispatcher themselves.
         /// </summary>
-        public void Initialize(Splash entity)
+        public void Initialize(Splash splash)
         {
             TorbebexLogger.GetLogger.Debug("Method: Initialize - Started");
 
             var loader = new ApplicationLoader();
-            entity.SetApplicationVersion(loader.GetApplicationVersionShort().ToUiApplicationVersion());
+            splash.SetApplicationVersion(loader.GetApplicationVersionShort().ToUiApplicationVersion());
             // Handlers are attached before IsValid so that progress raised during validation
             // reaches the splash.
-            loader.OnStartProcessing += entity.SetProgressMessage;
+            loader.OnStartProcessing += splash.SetProgressMessage;
             loader.OnFinishProcessing += (operationResult, message,progress) =>
                                          {
                                              TorbebexLogger.GetLogger.Info("Delegate: OnFinishProcessing - Started");
                                              var parameters = new {operationResult, message, progress};
                                              TorbebexLogger.GetLogger.Trace("Delegate: OnFinishProcessing - Parameters: {0}", parameters.Dump());
 
-                                             entity.SetProgress(progress);
+                                             splash.SetProgress(progress);
 
                                              // A failed step sets the error text, but progress
                                              // still advances and loading continues.
                                              if (operationResult)
                                              {
-                                                 entity.SetProgressMessage(message);
+                                                 splash.SetProgressMessage(message);
                                              }
                                              else
                                              {
-                                                 entity.SetErrorMessage(message);
+                                                 splash.SetErrorMessage(message);
                                              }
 
                                              TorbebexLogger.GetLogger.Info("Delegate: OnFinishProcessing - Finished");

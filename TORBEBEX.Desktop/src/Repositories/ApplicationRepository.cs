@@ -43,7 +43,7 @@ namespace TORBEBEX.Desktop.Repositories
 			return (!createdNew);
 		}
 
-	    public void InitializeSplashScreen(Splash entity)
+	    public void InitializeSplashScreen(Splash splash)
 	    {
 	        TorbebexLogger.GetLogger.Debug("_applicationInitialize - Started");
 
@@ -52,7 +52,7 @@ namespace TORBEBEX.Desktop.Repositories
 	                                  TorbebexLogger.GetLogger.Debug("_applicationInitialize (New thread) - Strarted");
 
 	                                  var initializer = new ApplicationInializer();
-	                                  initializer.Initialize(entity);
+	                                  initializer.Initialize(splash);
 
 	                                  // Set only after Initialize returns; if Initialize throws,
 	                                  // this line never runs and the WaitOne below blocks forever.

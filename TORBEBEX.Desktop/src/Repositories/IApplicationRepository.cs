@@ -12,6 +12,6 @@ namespace TORBEBEX.Desktop.Repositories
         /// Returns true if an instance holding this ID is already running.
         /// </summary>
         bool IsApplicationLanchedBefore(Guid ID);
-        void InitializeSplashScreen(Splash entity);
+        void InitializeSplashScreen(Splash splash);
     }
 }
