@@ -27,8 +27,7 @@ namespace TORBEBEX.Desktop
             loader.OnFinishProcessing += (operationResult, message,progress) =>
                                          {
                                              TorbebexLogger.GetLogger.Info("Delegate: OnFinishProcessing - Started");
-                                             var parameters = new {operationResult, message, progress};
-                                             TorbebexLogger.GetLogger.Trace("Delegate: OnFinishProcessing - Parameters: {0}", parameters.Dump());
+                                             TorbebexLogger.GetLogger.Trace("Delegate: OnFinishProcessing - Parameters: {0}", new {operationResult, message, progress}.Dump());
 
                                              splash.SetProgress(progress);
 
