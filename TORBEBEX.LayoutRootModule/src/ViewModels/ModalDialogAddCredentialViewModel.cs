@@ -67,7 +67,7 @@ namespace TORBEBEX.LayoutRootModule.ViewModels
     public class ModalDialogAddCredentialViewModel : BindableBase
     {
         private List<Credential> _credentials;
-        private CredentialConfigurationType _сredentialConfigurationType;
+        private CredentialConfigurationType _credentialConfigurationType;
         private long _entityId;
         private readonly ICredentialService _service;
         #region Constructor
@@ -133,12 +133,12 @@ namespace TORBEBEX.LayoutRootModule.ViewModels
             get
             {
                 TorbebexLogger.GetLogger.Debug("Property GET: CredentialConfigurationType - Started");
-                return _сredentialConfigurationType;
+                return _credentialConfigurationType;
             }
             set
             {
                 TorbebexLogger.GetLogger.Debug("Property SET: CredentialConfigurationType - Started");
-                SetProperty(ref _сredentialConfigurationType, value);
+                SetProperty(ref _credentialConfigurationType, value);
             }
         }
         #endregion
