@@ -82,9 +82,9 @@ namespace TORBEBEX.LayoutRootModule.ViewModels
             // This click's own token source: a later click, once this download is cancelled, makes
             // its own.
             CancellationTokenSource cts = _cts;
-            Task s = await download;
+            Task loadTask = await download;
             stopWatch.Stop();
-            if (s.Status == TaskStatus.RanToCompletion)
+            if (loadTask.Status == TaskStatus.RanToCompletion)
             {
                 try
                 {
