@@ -187,17 +187,17 @@ namespace TORBEBEX.LayoutRootModule.Services
         {
             TorbebexLogger.GetLogger.Debug("Method: GetLocalIpFirst - Started");
 
-            var localIp = new LocalIpHelper();
+            var localIpHelper = new LocalIpHelper();
             // The local address is looked up once and cached, so the first and last addresses
             // share the same base; a failed lookup is retried on the next call.
             if (String.IsNullOrEmpty(_localIp))
             {
-                _localIp = localIp.GetLocalIpAddress();
+                _localIp = localIpHelper.GetLocalIpAddress();
             }
 
             TorbebexLogger.GetLogger.Debug("Method: GetLocalIpFirst - Finished");
 
-            return !String.IsNullOrEmpty(_localIp) ? localIp.ReplaceIpLastOctet(_localIp, "1") : null;
+            return !String.IsNullOrEmpty(_localIp) ? localIpHelper.ReplaceIpLastOctet(_localIp, "1") : null;
         }
 
         /// <summary>
@@ -208,15 +208,15 @@ namespace TORBEBEX.LayoutRootModule.Services
         {
             TorbebexLogger.GetLogger.Debug("Method: GetLocalIpLast - Started");
 
-            var localIp = new LocalIpHelper();
+            var localIpHelper = new LocalIpHelper();
             if (String.IsNullOrEmpty(_localIp))
             {
-                _localIp = localIp.GetLocalIpAddress();
+                _localIp = localIpHelper.GetLocalIpAddress();
             }
 
             TorbebexLogger.GetLogger.Debug("Method: GetLocalIpLast - Finished");
 
-            return !String.IsNullOrEmpty(_localIp) ? localIp.ReplaceIpLastOctet(_localIp, "255") : null;
+            return !String.IsNullOrEmpty(_localIp) ? localIpHelper.ReplaceIpLastOctet(_localIp, "255") : null;
         }
 
         /// <summary>
@@ -227,11 +227,11 @@ namespace TORBEBEX.LayoutRootModule.Services
         {
             TorbebexLogger.GetLogger.Debug("Method: GetDomainName - Started");
 
-            var localIp = new LocalIpHelper();
+            var localIpHelper = new LocalIpHelper();
 
             TorbebexLogger.GetLogger.Debug("Method: GetDomainName - Finished");
 
-            return localIp.GetLocalDomainName();
+            return localIpHelper.GetLocalDomainName();
         }
 
         /// <summary>
@@ -243,11 +243,11 @@ namespace TORBEBEX.LayoutRootModule.Services
             TorbebexLogger.GetLogger.Debug("Method: GetWorkgroupName - Started");
 
 
-            var localIp = new LocalIpHelper();
+            var localIpHelper = new LocalIpHelper();
 
             TorbebexLogger.GetLogger.Debug("Method: GetWorkgroupName - Finished");
 
-            return localIp.GetLocalWorkgroupName();
+            return localIpHelper.GetLocalWorkgroupName();
         }
 
         #region Private Methods
