@@ -222,7 +222,7 @@ namespace TORBEBEX.LayoutRootModule.ViewModels
             UserEmail = string.Empty;
             SelectSendButtonCommand = new DelegateCommand(OnSelectSendButtonCommand);
             SelectCloseFormButtonCommand = new DelegateCommand(OnSelectCloseFormButtonCommand);
-            SelectVisitPelrevoForumCommand = new DelegateCommand(OnSelectVisitPelrevoForumCommandAsync);
+            SelectVisitPelrevoForumCommand = new DelegateCommand(OnSelectVisitPelrevoForumCommand);
             SelectVisitVotingLinkCommand = new DelegateCommand(OnSelectVisitVotingLinkCommand);
 
             CurrentApplication.EventSystem.Subscribe<FeedbackFormMessageEvent>(OnFeedbackFormMessageEvent);
@@ -329,7 +329,7 @@ namespace TORBEBEX.LayoutRootModule.ViewModels
             TorbebexLogger.GetLogger.Debug("Method: OnSelectCloseFormButtonCommand - Finished");
         }
 
-        private void OnSelectVisitPelrevoForumCommandAsync()
+        private void OnSelectVisitPelrevoForumCommand()
         {
             TorbebexLogger.GetLogger.Debug("Method: OnSelectGoToPelrevoForumCommand - Started");
 
