@@ -102,7 +102,7 @@ namespace TORBEBEX.LayoutRootModule.Views
         /// <summary>
         /// Feedback form close event handler.
         /// </summary>
-        private void OnFeedbackFormCloseEvent(FeedbackFormCloseEvent obj)
+        private void OnFeedbackFormCloseEvent(FeedbackFormCloseEvent entity)
         {
             TorbebexLogger.GetLogger.Debug("Method: OnFeedbackFormCloseEvent - Started");
 

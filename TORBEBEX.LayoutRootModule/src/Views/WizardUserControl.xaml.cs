@@ -237,7 +237,7 @@ namespace TORBEBEX.LayoutRootModule.Views
         /// <summary>
         /// The argument is never read, so Escape and the close mark pass null.
         /// </summary>
-        private void OnWizardDialogCloseEvent(WizardDialogCloseEvent obj)
+        private void OnWizardDialogCloseEvent(WizardDialogCloseEvent entity)
         {
             TorbebexLogger.GetLogger.Debug("Method: OnWizardDialogCloseEvent - Started");
 
