@@ -386,9 +386,7 @@ namespace TORBEBEX.LayoutRootModule.Services
             // secure store entry and the row are both keyed by the given name.
             sensitive.Target = name;
 
-            var result = sensitive.SaveCredentials(userLogin, userPassword);
-
-            if (result)
+            if (sensitive.SaveCredentials(userLogin, userPassword))
             {
                 AccessType accessType;
 
