@@ -30,7 +30,7 @@ namespace TORBEBEX.LayoutRootModule.ViewModels
         public string UriToDownload => "https://portal.vendor.example/app/#/tools";
         public string TextUriToDownload => "C1 Tools Page";
         private readonly string _pathToSave = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), @"cnat.exe");
-        private string _downloadProcessText = string.Format("Download from server...");
+        private string _downloadProcessText = "Download from server...";
         public string DownloadProcessText { get { return _downloadProcessText; } private set { if (_downloadProcessText != value) { _downloadProcessText = value; OnPropertyChanged(() => DownloadProcessText); } } }
 
         private bool _enableButtons = true;
