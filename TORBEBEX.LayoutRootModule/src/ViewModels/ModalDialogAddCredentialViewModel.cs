@@ -59,7 +59,6 @@ namespace TORBEBEX.LayoutRootModule.ViewModels
             Name = string.Empty;
             IsSelected = false;
             AccessType = AccessType.One;
-            IsSelected = false;
             TorbebexLogger.GetLogger.Debug("Method: Credential - Finished");
         }
     }
