@@ -26,7 +26,7 @@ namespace TORBEBEX.LayoutRootModule.ViewModels
             TitleImage = GetTitleImage();
             Title = string.Empty;
             Message = string.Empty;
-            IsCancelEnabled = SetIsCancelEnabled();
+            IsCancelEnabled = GetIsCancelEnabled();
 
             TorbebexLogger.GetLogger.Debug("Method: ModalDialogUserControlViewModel - Finished");
         }
@@ -122,9 +122,9 @@ namespace TORBEBEX.LayoutRootModule.ViewModels
             return titleImage;
         }
 
-        private Visibility SetIsCancelEnabled(ModalDialogType dialogType = ModalDialogType.Success)
+        private Visibility GetIsCancelEnabled(ModalDialogType dialogType = ModalDialogType.Success)
         {
-            TorbebexLogger.GetLogger.Debug("Method: SetIsCancelEnabled - Started");
+            TorbebexLogger.GetLogger.Debug("Method: GetIsCancelEnabled - Started");
             // Collapsed rather than Hidden, so the absent cancel button takes no layout space.
             Visibility setVisibility = Visibility.Collapsed;
 
@@ -134,7 +134,7 @@ namespace TORBEBEX.LayoutRootModule.ViewModels
             {
                 setVisibility = Visibility.Visible;
             }
-            TorbebexLogger.GetLogger.Debug("Method: SetIsCancelEnabled - Finished");
+            TorbebexLogger.GetLogger.Debug("Method: GetIsCancelEnabled - Finished");
             return setVisibility;
         }
 
@@ -148,7 +148,7 @@ namespace TORBEBEX.LayoutRootModule.ViewModels
             Title = entity.Title;
             Message = entity.Message;
             TitleImage = GetTitleImage(entity.DialogType);
-            IsCancelEnabled = SetIsCancelEnabled(entity.DialogType);
+            IsCancelEnabled = GetIsCancelEnabled(entity.DialogType);
             TorbebexLogger.GetLogger.Debug("Method: InitializeEntity - Finished");
         }
     }
