@@ -94,19 +94,19 @@ namespace TORBEBEX.LayoutRootModule.Views
         {
             TorbebexLogger.GetLogger.Debug("Method: OnOkEvent - Started");
 
-            MappingEntitty selectedMappingType = null, selectedDomainName = null;
+            MappingEntitty selectedMappingType = null, selectedDomain = null;
 
             var viewModel = ViewModel;
             if (viewModel != null)
             {
                 selectedMappingType = comboBoxMappingTypes.SelectedItem as MappingEntitty;
-                selectedDomainName = comboBoxDomainNames.SelectedItem as MappingEntitty;
+                selectedDomain = comboBoxDomainNames.SelectedItem as MappingEntitty;
 
                 // A mapping is added only when both a type and a domain are selected. Only the
                 // domain's Id is passed on; the type counts only as a requirement.
-                if (selectedMappingType != null && selectedDomainName != null)
+                if (selectedMappingType != null && selectedDomain != null)
                 {
-                    viewModel.AddScanningMethodCredentialMapping(selectedDomainName.Id);
+                    viewModel.AddScanningMethodCredentialMapping(selectedDomain.Id);
                 }
             }
 
@@ -114,7 +114,7 @@ namespace TORBEBEX.LayoutRootModule.Views
             // the data and closes the dialog.
             CurrentApplication.EventSystem.Publish(new UpdateScanningCredentialDataEvent());
             CloseModalDialog();
-            _result = selectedMappingType != null && selectedDomainName != null;
+            _result = selectedMappingType != null && selectedDomain != null;
 
             TorbebexLogger.GetLogger.Debug("Method: OnOkEvent - Finished");
         }
