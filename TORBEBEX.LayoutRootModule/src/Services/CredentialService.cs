@@ -8,7 +8,7 @@ using TORBEBEX.Desktop.Common;
 using TORBEBEX.Desktop.Common.CustomEvents;
 using TORBEBEX.LayoutRootModule.ViewModels;
 using ServiceStack.Text;
-# pragma warning disable C1591
+# pragma warning disable CS1591
 
 namespace TORBEBEX.LayoutRootModule.Services
 {
