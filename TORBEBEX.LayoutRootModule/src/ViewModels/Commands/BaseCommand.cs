@@ -15,7 +15,7 @@ namespace TORBEBEX.LayoutRootModule.ViewModels.Commands
     {
         #region - Public settings -
         /// <summary>
-        ///  Setup Builder Service
+        ///  Credential service
         /// </summary>
         protected readonly ICredentialService _service;
         #endregion // - Public settings - End
